@@ -1,0 +1,35 @@
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.UI;
+using Valmevia;
+
+public class StartWindow : Window {
+
+    private Button start;
+    private ParticleSystem particleSystem;
+    // Use this for initialization
+    void Awake () {
+        particleSystem = GetComponentInChildren<ParticleSystem>();
+        start = GetComponentInChildren<Button>();
+        start.onClick.AddListener(()=> {
+            StartGame();
+        });
+    }
+	
+    void StartGame()
+    {
+        if (MazeConfig.isLoading)
+            return;
+
+        particleSystem.Stop();
+        StartCoroutine(IStartGame());
+    }
+
+    IEnumerator IStartGame()
+    {
+        yield return new WaitForSeconds(0.5f);
+        start.onClick.RemoveAllListeners();
+        MonoSingleton<LevelManager>.Instance.ChangeScene(SceneId.Main.ToString(), true, false);
+    }
+}

@@ -1,0 +1,61 @@
+namespace Valmevia
+{
+    public static class ModuleCenter
+    {
+        /// <summary>
+        /// Initialize uses GetSingleton for the MonoSingletons, while Uninitialize below uses
+        /// Instance. ConfigPool is set up first and ResourcesManager last.
+        /// </summary>
+        public static void Initialize()
+        {
+            var configPool = Singleton<ConfigPool>.Instance;
+            configPool.Initialize();
+
+            var poolManger = MonoSingleton<PoolManager>.GetSingleton();
+            
+            var windowManager = MonoSingleton<WindowManager>.GetSingleton();
+
+            var sprManager = MonoSingleton<SpriteManager>.GetSingleton();
+
+            var entityManager = MonoSingleton<EntityManager>.GetSingleton();
+
+            var soundManager = MonoSingleton<SoundManager>.GetSingleton();
+
+            var dropManager = MonoSingleton<DropManager>.GetSingleton();
+
+            var resourcesManager = Singleton<ResourcesManager>.Instance;
+            resourcesManager.Initialize();
+        }
+
+        /// <summary>
+        /// Services are released in the same order they were created, from ConfigPool through to
+        /// ResourcesManager.
+        /// </summary>
+        public static void Uninitialize()
+        {
+            var configPool = Singleton<ConfigPool>.Instance;
+            configPool.Uninitialize();
+
+            var poolManger = MonoSingleton<PoolManager>.Instance;
+            poolManger.Release();
+
+            var windowManager = MonoSingleton<WindowManager>.Instance;
+            windowManager.Release();
+
+            var sprManager = MonoSingleton<SpriteManager>.Instance;
+            sprManager.Release();
+
+            var entityManager = MonoSingleton<EntityManager>.Instance;
+            entityManager.Release();
+
+            var soundManager = MonoSingleton<SoundManager>.Instance;
+            soundManager.Release();
+
+            var dropManager = MonoSingleton<DropManager>.Instance;
+            dropManager.Release();
+
+            var resourcesManager = Singleton<ResourcesManager>.Instance;
+            resourcesManager.Release();
+        }
+    }
+}

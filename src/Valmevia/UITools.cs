@@ -1,0 +1,83 @@
+using System;
+using UnityEngine;
+using UnityEngine.UI;
+namespace Valmevia
+{
+    internal class UITools : MonoBehaviour
+    {
+        /// <summary>
+        /// Makes parent hold exactly targetCount children, using the first child as the template.
+        /// Parent needs at least one child. A targetCount of 0 returns with nothing removed.
+        /// </summary>
+        public static void CopyFixNumChild(Transform parent, int targetCount)
+        {
+            if (parent == null || targetCount == 0)
+            {
+                return;
+            }
+          
+            Transform child = parent.GetChild(0);
+            int num = targetCount - parent.childCount;
+            // Example: 2 children and a target of 5 gives 3 clones.
+            if (num > 0)
+            {
+                for (int i = 0; i < num; i++)
+                {
+                    Transform transform = UnityEngine.Object.Instantiate<Transform>(child, child.position, child.rotation);
+                    // SetParent keeps world placement, so the scale is reset to the template's
+                    // own.
+                    transform.SetParent(parent);
+                    transform.localScale = child.localScale;
+                }
+                return;
+            }
+            // Goes from the end so the remaining indices stay valid. DestroyImmediate lowers
+            // childCount at once.
+            for (int j = parent.childCount - 1; j >= targetCount; j--)
+            {
+                Transform child2 = parent.GetChild(j);
+                UnityEngine.Object.DestroyImmediate(child2.gameObject);
+            }
+        }
+        /// <summary>
+        /// Checks go itself, then each ancestor. Returns null when go is null or nothing matches.
+        /// </summary>
+        public static T FindInParents<T>(GameObject go) where T : Component
+        {
+            T result;
+            if (go == null)
+            {
+                result = (default(T));
+                return result;
+            }
+            T component = go.GetComponent<T>();
+            if (component != null)
+            {
+                result = component;
+                return result;
+            }
+            for (Transform transform = go.transform.parent; transform != null && component == null; transform = transform.parent)
+            {
+                component = transform.gameObject.GetComponent<T>();
+            }
+            result = component;
+            return result;
+        }
+        public static void SetImageGrey(Image image)
+        {
+            // Each call makes a new copy of the material, so images never share one grey instance.
+            Material material = UnityEngine.Object.Instantiate<Material>(Singleton<ResourcesManager>.Instance.GetResource<Material>("Grey", "Material/"));
+			if (image != null && material != null)
+			{
+				image.material = material;
+			}
+        }
+        public static void RemoveImageGrey(Image image)
+        {
+			if (image != null && image.material != null)
+			{
+				image.material = null;
+			}
+        }
+    }
+}
