@@ -11,7 +11,7 @@ using System;
 
 public class HotUpdate : MonoBehaviour
 {
-	private static string SERVER_CONFIG_URL = "http://203.0.113.10:8888/DiceWar/Bundles/";
+	private static string SERVER_CONFIG_URL = Environment.GetEnvironmentVariable("DICE_SERVER_URL") ?? "http://203.0.113.10:8888/DiceWar/Bundles/";
 	private static string LOCAL_CONFIG_URL;
 	private static string LOCAL_CONFIG_PATH;
 	private static string VERSION = "/Version.txt";

@@ -1,3 +1,4 @@
+using System;
 using UnityEngine;
 using System.Collections.Generic;
 
@@ -71,7 +72,7 @@ namespace Valmevia
         }
 
         [ContextMenu("Roll")]
-        public void Roll(Action action)
+        public void Roll(Action action = null)
         {
             if (animator != null)
             {

@@ -39,6 +39,21 @@ namespace Valmevia
             return text;
         }
 
+        /// <summary>
+        /// Loads Resources/path+name once and keeps it in the cache under its name; callers
+        /// instantiate the returned asset themselves.
+        /// </summary>
+        public T GetResource<T>(string name, string path) where T : UnityEngine.Object
+        {
+            UnityEngine.Object asset;
+            if (!cache.TryGetValue(name, out asset) || asset == null)
+            {
+                asset = Resources.Load<T>(path + name);
+                cache[name] = asset;
+            }
+            return asset as T;
+        }
+
         public void UnloadResource(string name)
         {
             if (cache.ContainsKey(name))

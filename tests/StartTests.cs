@@ -1,0 +1,106 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using System.Text;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Valmevia;
+using Xunit;
+
+/// <summary>The start (issue 4): hot update (J1), boot (J2) and the title screen (J3).</summary>
+public class StartTests
+{
+    [Fact]
+    public void HotUpdateFetchesTheServerFilesAndWritesEachTableInCodePage936()
+    {
+        string dir = Fresh.Start();
+        string bundles = Path.Combine(Fresh.Assets, "Bundles");
+        using (LocalServer server = new LocalServer(bundles))
+        {
+            Environment.SetEnvironmentVariable("DICE_SERVER_URL", server.Url);
+            // HotUpdate reads the setting once, when its type is first used; never let it reach the code's own address.
+            Assert.Equal(server.Url, typeof(HotUpdate).GetField("SERVER_CONFIG_URL", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null));
+            SceneManager.LoadScene("Update");
+            Assert.True(Fresh.RunUntil(() => SceneManager.GetActiveScene().name == "GameApp"), "GameApp scene not reached");
+        }
+        string[] served = File.ReadAllLines(Path.Combine(bundles, "Version.txt")).Where(l => l.Trim().Length > 0).ToArray();
+        Assert.Equal(served.Select(l => l.Trim()).OrderBy(l => l),
+            File.ReadAllLines(Path.Combine(dir, "Version.txt")).Where(l => l.Length > 0).Select(l => l.Trim()).OrderBy(l => l));
+        foreach (string file in served.Select(l => l.Split(',')[0]))
+        {
+            Assert.Equal(File.ReadAllBytes(bundles + file), File.ReadAllBytes(dir + file));
+            if (!file.EndsWith(".assetbundle")) continue;
+            string csv = Path.Combine(dir, Path.GetFileNameWithoutExtension(file) + ".csv");
+            Assert.Equal(File.ReadAllText(bundles + file, Encoding.UTF8), Encoding.GetEncoding(936).GetString(File.ReadAllBytes(csv)));
+        }
+    }
+
+    [Fact]
+    public void BootFromTheGameAppSceneOpensTheTitleWindow()
+    {
+        Fresh.SeedAsHotUpdated(Fresh.Start());
+        SceneManager.LoadScene("GameApp");
+        Assert.True(Fresh.RunUntil(() => Title() != null), "StartWindow not shown");
+        Assert.Equal("Start", SceneManager.GetActiveScene().name);
+        Assert.NotNull(GameObject.Find("UIRoot/EventSystem"));
+    }
+
+    [Fact]
+    public void TheTitleButtonLeadsToTheMaze()
+    {
+        Fresh.SeedAsHotUpdated(Fresh.Start());
+        SceneManager.LoadScene("GameApp");
+        Assert.True(Fresh.RunUntil(() => Title() != null));
+        EngineRuntime.Run(1.5f);    // the scene's fade-in
+        StringWriter o = new StringWriter();
+        PlayerCommands.Click(Title().GetComponentInChildren<Button>().gameObject, o);
+        Assert.Equal("", o.ToString());
+        Assert.True(Fresh.RunUntil(() => MonoSingleton<LevelManager>.Instance.CurrentSceneId == "Main"), "Main scene not entered");
+        Assert.Equal("Main", SceneManager.GetActiveScene().name);
+    }
+
+    static GameObject Title()
+    {
+        GameObject w = GameObject.Find("StartWindow");
+        return w != null && w.activeInHierarchy ? w : null;
+    }
+
+    /// <summary>The hot-update server stand-in (python3 http.server) on a free loopback port.</summary>
+    sealed class LocalServer : IDisposable
+    {
+        readonly Process process;
+        public readonly string Url;
+
+        public LocalServer(string root)
+        {
+            TcpListener l = new TcpListener(IPAddress.Loopback, 0);
+            l.Start();
+            int port = ((IPEndPoint)l.LocalEndpoint).Port;
+            l.Stop();
+            Url = "http://127.0.0.1:" + port + "/";
+            process = Process.Start(new ProcessStartInfo("python3", "-m http.server " + port + " --bind 127.0.0.1 --directory \"" + root + "\"")
+                { UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true });
+            process.OutputDataReceived += (s, e) => { };
+            process.ErrorDataReceived += (s, e) => { };
+            process.BeginOutputReadLine();
+            process.BeginErrorReadLine();
+            Stopwatch w = Stopwatch.StartNew();
+            while (true)
+            {
+                try { using (TcpClient c = new TcpClient("127.0.0.1", port)) return; }
+                catch (SocketException) { if (w.Elapsed.TotalSeconds > 10) throw; System.Threading.Thread.Sleep(100); }
+            }
+        }
+
+        public void Dispose()
+        {
+            process.Kill(true);
+            process.WaitForExit();
+        }
+    }
+}
