@@ -17,6 +17,12 @@ public static class PlayerCommands
         string[] a = line.Trim().Split((char[])null, System.StringSplitOptions.RemoveEmptyEntries);
         if (a.Length == 0 || a[0].StartsWith("#")) return true;
         string arg = a.Length > 1 ? line.Trim().Substring(a[0].Length).Trim() : null;
+        try { return Do(a, arg, o); }
+        catch (System.FormatException e) { o.WriteLine(a[0] + ": not a number: " + e.Message); return true; }
+    }
+
+    static bool Do(string[] a, string arg, TextWriter o)
+    {
         switch (a[0])
         {
             case "screen": Screen(o); break;
@@ -39,7 +45,9 @@ public static class PlayerCommands
 
     static float Num(string[] a, int i)
     {
-        return a.Length > i ? float.Parse(a[i], CultureInfo.InvariantCulture) : 0f;
+        float v = 0f;
+        if (a.Length > i && !float.TryParse(a[i], NumberStyles.Float, CultureInfo.InvariantCulture, out v)) throw new System.FormatException(a[i]);
+        return v;
     }
 
     static GameObject Find(string path, string cmd, TextWriter o)

@@ -248,11 +248,11 @@ namespace UnityEngine
             ActiveChanged(t.go, was);
         }
 
-        // Active scene objects, depth first from the roots.
+        // Active objects, depth first from the roots: the loaded scene's roots before the kept (DontDestroyOnLoad) ones.
         internal static List<GameObject> ActiveObjects()
         {
             var list = new List<GameObject>();
-            foreach (GameObject g in Roots) if (g.m_Active) foreach (Transform t in g.transform.Subtree(false)) list.Add(t.go);
+            foreach (GameObject g in Roots.OrderBy(g => g.keep)) if (g.m_Active) foreach (Transform t in g.transform.Subtree(false)) list.Add(t.go);
             return list;
         }
 
