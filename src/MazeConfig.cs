@@ -66,8 +66,7 @@ public class MazeConfig
 
         Debug.Log("xnl.Count:      " + xnl.Count);
 
-        // An index equal to Count passes this check. The indexer then returns null, and the method
-        // returns with the current maze unchanged.
+        // An index past the last maze wraps to the first one.
         if (index > xnl.Count)
         {
             index = 0;

@@ -54,7 +54,7 @@ public class RechargeWindow : Window
         MonoSingleton<MainManager>.Instance.OpenClick();
         MonoSingleton<WindowManager>.Instance.CloseWindow(WindowID.RechargeWindow, false);
 
-        if (!MonoSingleton<WindowManager>.Instance.IsWindowActive(WindowID.EquipmentWindow))
+        if (!MonoSingleton<WindowManager>.Instance.IsWindowActive(WindowID.EquipmentWindow) && !MonoSingleton<WindowManager>.Instance.IsWindowActive(WindowID.BonusWindow) && !MonoSingleton<WindowManager>.Instance.IsWindowActive(WindowID.GameOverWindow))
         {
             if (UnityEngine.SceneManagement.SceneManager.GetActiveScene().name != "Fight")
             {

@@ -73,9 +73,8 @@ namespace Cloud
             string[] lineArray = Regex.Split(ReadFile(fs), line);
             fs.Close();
 
-            // Row 0 is the header. This table skips the last two pieces, while the other tables
-            // skip only the trailing empty piece after the final CRLF.
-            for (int i = 1; i < lineArray.Length - 2; ++i)
+            // Row 0 is the header; the trailing empty piece after the final CRLF is skipped.
+            for (int i = 1; i < lineArray.Length - 1; ++i)
             {
                 // Fields are separated by '|', and the row must have at least nine fields or
                 // indexing throws.

@@ -159,8 +159,8 @@ namespace Cloud
         {
             Valmevia.CharacterPlayer player = Valmevia.MonoSingleton<Valmevia.EntityManager>.Instance.FindEntity(1) as Valmevia.CharacterPlayer;
             int num = player.DicesUse.Count;
-            // Raises only the last die in DicesUse, and only when it rolled below value. An empty
-            // list makes num - 1 equal to -1.
+            // Raises only the last die in DicesUse, the one just rolled, and only when it rolled
+            // below value.
             if (player.DicesUse[num - 1].RollNum < value)
                 player.DicesUse[num - 1].RollNum = value;
         }

@@ -102,13 +102,13 @@ namespace Cloud
                 go.name = go.name.Remove(go.name.IndexOf("(Clone)"), 7);
                 GameObject Buy = goodses[i].transform.Find("Buy").gameObject;
                 Buy.SetActive(true);
+                Buy.GetComponent<Button>().onClick.RemoveAllListeners();
+                Buy.GetComponent<Button>().interactable = true;
                 Text Price = Buy.transform.Find("Price").gameObject.GetComponent<Text>();
  
                 switch (go.name)
                 {
                     case "Attack":
-                        // Listeners are added and never removed, so a Buy button that is reused
-                        // across enables gathers one more handler each time.
                         Buy.GetComponent<Button>().onClick.AddListener(()=> {BuyAttack(Buy.GetComponent<Button>());});
                         Price.text = MonoSingleton<ConfigInterface>.Instance.atkPrice.ToString();
                         break;
@@ -133,7 +133,7 @@ namespace Cloud
                 }
                
                 // From here the slot entry is the spawned offer; the Buy handlers hide this
-                // object, and OpenMainWindow destroys it.
+                // object, and OpenMainWindow or OpenBonusWindow destroys it.
                 goodses[i] = go;
                 prefab.RemoveAt(value);
 
@@ -248,6 +248,8 @@ namespace Cloud
             int value2 = Convert.ToInt32(tempS);
             goodses[value2].SetActive(false);
             player.AddEquipment(equipment.Equipment.index.ToString(), equipment.Equipment.level.ToString());
+            GameObject.Destroy(equipment.Item);
+            equipment = null;
 
             btn.interactable = false;
             player.Diamond -=MonoSingleton<ConfigInterface>.Instance.equipmentPrice1;
@@ -282,6 +284,8 @@ namespace Cloud
             int value2 = Convert.ToInt32(tempS);
             goodses[value2].SetActive(false);
             player.AddEquipment(equipment.Equipment.index.ToString(), equipment.Equipment.level.ToString());
+            GameObject.Destroy(equipment.Item);
+            equipment = null;
 
             btn.interactable = false;
             player.Diamond -= MonoSingleton<ConfigInterface>.Instance.equipmentPrice2;
@@ -335,6 +339,10 @@ namespace Cloud
         }
         private void OpenBonusWindow(GameObject go)
         {
+            for (int i = 0; i < 3; i++)
+            {
+                GameObject.Destroy(goodses[i]);
+            }
             MonoSingleton<WindowManager>.Instance.CloseWindow(WindowID.StoreWindow);
             MonoSingleton<WindowManager>.Instance.OpenWindow(WindowID.BonusWindow);
         }

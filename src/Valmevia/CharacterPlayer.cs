@@ -303,6 +303,12 @@ namespace Valmevia
                 {
                     Debuger.Log(dice.Skill.GetType().Name);
                 }
+                //骰子额渲染
+                dices.Remove(dice);
+                // RollNum is drawn by face count (Num), then the passives see the die in dicesUse
+                // before it is added to the player's totals and the roll animation shows it.
+                dice.RollNum = MonoSingleton<DiceManager>.Instance.GetRollNum(dice.Num);
+                dicesUse.Add(dice);
                 //主动被动技能触发
                 switch (dice.Num)
                 {
@@ -316,13 +322,7 @@ namespace Valmevia
                         MonoSingleton<PassiveSkill>.Instance.InvokeTwentyDiceEvent();
                         break;
                 }
-                //骰子额渲染
-                dices.Remove(dice);
-                // RollNum is drawn by face count (Num), then added to the player's totals before
-                // the roll animation shows it.
-                dice.RollNum = MonoSingleton<DiceManager>.Instance.GetRollNum(dice.Num);
                 AddRollNum(dice.RollNum);//生命值，攻击力[这里攻击力用作显示冗余]
-                dicesUse.Add(dice);
             }
             #endregion
             EventDispatcher.PostEvent(DiceEvents.DiceRollNum);

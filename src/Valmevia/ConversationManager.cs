@@ -111,9 +111,7 @@ namespace Valmevia
 
         public bool FindBossDie()
         {
-            // The bound is Count - 1, so the final row of ConversationData is never reached by any
-            // search.
-            for (int i = currConversationIndex + 1; i < Cloud.OpenDatabase.ConversationData.Count - 1; i++)
+            for (int i = currConversationIndex + 1; i < Cloud.OpenDatabase.ConversationData.Count; i++)
             {
                 UpdateMazeAttribute(i);
 
@@ -129,7 +127,7 @@ namespace Valmevia
 
         public bool FindKillMonster()
         {
-            for (int i = currConversationIndex + 1; i < Cloud.OpenDatabase.ConversationData.Count - 1; i++)
+            for (int i = currConversationIndex + 1; i < Cloud.OpenDatabase.ConversationData.Count; i++)
             {
                 UpdateMazeAttribute(i);
 
@@ -149,7 +147,7 @@ namespace Valmevia
             // Saves the index before the search, so a caller can see where it stood.
             tempConversationIndex = currConversationIndex;
 
-            for (int i = currConversationIndex + 1; i < Cloud.OpenDatabase.ConversationData.Count - 1; i++)
+            for (int i = currConversationIndex + 1; i < Cloud.OpenDatabase.ConversationData.Count; i++)
             {
                 UpdateMazeAttribute(i);
 

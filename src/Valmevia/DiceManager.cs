@@ -26,9 +26,9 @@ namespace Valmevia
 
         public int GetRollNum(int maxNum)
         {
-            // The same helper is called with 101 below to cover 1 to 100, so the upper bound looks
-            // exclusive and this likely returns 1 to maxNum - 1.
-            return RandomHelper.Range(1, maxNum);
+            // The helper's upper bound is exclusive (101 below covers 1 to 100), so this returns 1
+            // to maxNum.
+            return RandomHelper.Range(1, maxNum + 1);
         }
 
         public int GetDiceSurface()

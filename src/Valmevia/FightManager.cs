@@ -34,7 +34,7 @@ namespace Valmevia
 
         /// <summary>
         /// Slots 0-1 hold the player's fired dice skills and slots 2-3 the monster's. SkillRestore
-        /// undoes them, and nothing here clears the slots, so a stale skill can be restored again.
+        /// undoes them and clears the slots, so a skill is restored only once.
         /// </summary>
         Skill[] skills = new Skill[4];
         public int freshConsume;
@@ -276,6 +276,7 @@ namespace Valmevia
                 skills[1].Restore(monster);
             if (skills[0] != null)
                 skills[0].Restore(monster);
+            skills = new Skill[4];
         }
         public void AttackSettle()
         {
@@ -288,9 +289,9 @@ namespace Valmevia
                 player.Onhurt(-(monster.Attribute.Atk * monster.crit));
                 player.PlayDiceEffect("mingzhong_sz_001");
                 player.Strike();
-                SkillRestore();
                 List<Dice> tempDices = monster.GetAllUseDice();
                 StartCoroutine(PostReflectEvent("CharacterPlayer", extraHurt, monster));
+                SkillRestore();
             }
             else if (player.RollNum + player.AditionalRollNum > monster.RollNum + monster.AditionalRollNum)
             {
@@ -298,9 +299,9 @@ namespace Valmevia
                 monster.Onhurt(-(player.Attribute.Atk * player.crit));
                 monster.PlayDiceEffect("mingzhong_sz_001");
                 monster.Strike();
-                SkillRestore();
                 List<Dice> tempDices = player.GetAllUseDice();
                 StartCoroutine(PostReflectEvent("Monster", extraHurt, player));
+                SkillRestore();
             }
             else
             {
@@ -480,8 +481,7 @@ namespace Valmevia
             {
                 int atkProbability = Convert.ToInt32(dropDataItem.atkProbability);
                 int hpProbability = Convert.ToInt32(dropDataItem.hpProbability);
-                // The gem weight here reads atkProbability.
-                int diamondProbability = Convert.ToInt32(dropDataItem.atkProbability);
+                int diamondProbability = Convert.ToInt32(dropDataItem.diamondProbability);
 
                 int totalProbability = atkProbability + hpProbability + diamondProbability;
                 // Weighted pick: Range(0, total+1) gives 0..total inclusive, then each weight is
@@ -694,7 +694,8 @@ namespace Valmevia
 
                     // Order matters: the half-HP passive check runs before dice are cleared and
                     // refilled, then DiceClear is posted for listeners.
-                    PassiveSkill.Instance.InvokeHalfHPEvent();
+                    if (player.CurrHP * 2 <= player.Attribute.Hp)
+                        PassiveSkill.Instance.InvokeHalfHPEvent();
                     player.ClearUseDiceNum();
                     monster.ClearUseDiceNum();
                     player.FillDice();

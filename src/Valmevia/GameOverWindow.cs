@@ -189,8 +189,6 @@ namespace Valmevia
 
             MonoSingleton<LevelManager>.Instance.ChangeScene(SceneId.Fight.ToString());
 
-            MonoSingleton<FightManager>.Instance.FightStat = FightStat.BeforeFighting;
-
             // Updates the fight window's gem count after the 100 gems are taken.
             MonoSingleton<FightManager>.Instance.fightWindow.UpdateDiamond(); 
         }
