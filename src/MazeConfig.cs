@@ -67,7 +67,7 @@ public class MazeConfig
         Debug.Log("xnl.Count:      " + xnl.Count);
 
         // An index past the last maze wraps to the first one.
-        if (index > xnl.Count)
+        if (index >= xnl.Count)
         {
             index = 0;
         }
