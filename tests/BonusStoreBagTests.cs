@@ -228,21 +228,7 @@ public class BonusStoreBagTests
         Assert.Equal(50 + 10, p.Diamond);
     }
 
-    static void Boot(params string[] prefs)
-    {
-        Fresh.SeedAsHotUpdated(Fresh.Start());
-        foreach (string kv in Saved.Concat(prefs))
-        {
-            string[] p = kv.Split('=', 2);
-            if (int.TryParse(p[1], out int n)) PlayerPrefs.SetInt(p[0], n); else PlayerPrefs.SetString(p[0], p[1]);
-        }
-        SceneManager.LoadScene("GameApp");
-        Assert.True(Fresh.RunUntil(() => GameObject.Find("StartWindow/Start") != null));
-        EngineRuntime.Run(1.5f);
-        Click("StartWindow/Start");
-        Assert.True(Fresh.RunUntil(() => MonoSingleton<LevelManager>.Instance.CurrentSceneId == "Main"));
-        EngineRuntime.Run(2);
-    }
+    static void Boot(params string[] prefs) => Fresh.BootToMain(Saved.Concat(prefs));
 
     /// <summary>RollDice/Start, then frames until the roll ends; true on a win.</summary>
     static bool Roll()
@@ -261,21 +247,9 @@ public class BonusStoreBagTests
         EngineRuntime.Run(2);
     }
 
-    static void Click(string path)
-    {
-        StringWriter o = new StringWriter();
-        PlayerCommands.Click(path, o);
-        Assert.Equal("", o.ToString());
-        EngineRuntime.Step();
-    }
+    static void Click(string path) => Fresh.Click(path);
 
-    static void Click(GameObject go)
-    {
-        StringWriter o = new StringWriter();
-        PlayerCommands.Click(go, o);
-        Assert.Equal("", o.ToString());
-        EngineRuntime.Step();
-    }
+    static void Click(GameObject go) => Fresh.Click(go);
 
     /// <summary>The offer shown in each store slot, Goods0..2.</summary>
     static List<string> Offers() => Enumerable.Range(0, 3).Select(i => GameObject.Find("StoreWindow/Goods" + i).transform.Cast<Transform>()

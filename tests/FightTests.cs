@@ -304,21 +304,7 @@ public class FightTests
     }
 
     /// <summary>Seeds the saved game (with overrides), boots and enters the maze from the title.</summary>
-    static void Boot(params string[] prefs)
-    {
-        Fresh.SeedAsHotUpdated(Fresh.Start());
-        foreach (string kv in Saved.Concat(prefs))
-        {
-            string[] p = kv.Split('=', 2);
-            if (int.TryParse(p[1], out int n)) PlayerPrefs.SetInt(p[0], n); else PlayerPrefs.SetString(p[0], p[1]);
-        }
-        SceneManager.LoadScene("GameApp");
-        Assert.True(Fresh.RunUntil(() => GameObject.Find("StartWindow/Start") != null));
-        EngineRuntime.Run(1.5f);
-        Click("StartWindow/Start");
-        Assert.True(Fresh.RunUntil(() => MonoSingleton<LevelManager>.Instance.CurrentSceneId == "Main"));
-        EngineRuntime.Run(2);
-    }
+    static void Boot(params string[] prefs) => Fresh.BootToMain(Saved.Concat(prefs));
 
     static void Fight(string tile)
     {
@@ -328,15 +314,9 @@ public class FightTests
 
     static DiceIcon[] Cells() => GameObject.Find("FightWindow/Dice").GetComponentsInChildren<DiceIcon>(false);
 
-    static void Click(string path) => Click(GameObject.Find(path));
+    static void Click(string path) => Fresh.Click(path);
 
-    static void Click(GameObject go)
-    {
-        StringWriter o = new StringWriter();
-        PlayerCommands.Click(go, o);
-        Assert.Equal("", o.ToString());
-        EngineRuntime.Step();
-    }
+    static void Click(GameObject go) => Fresh.Click(go);
 
     static string Text(string path) => GameObject.Find(path).GetComponent<Text>().text;
     static FightManager Fight() => MonoSingleton<FightManager>.Instance;

@@ -1,8 +1,12 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Text;
 using UnityEngine;
+using UnityEngine.SceneManagement;
+using Valmevia;
+using Xunit;
 
 /// <summary>Shared start for tests that run the game through the Player's scene table.</summary>
 internal static class Fresh
@@ -48,5 +52,34 @@ internal static class Fresh
             EngineRuntime.Step();
         }
         return true;
+    }
+
+    /// <summary>Seeds the data and a saved game (key=value PlayerPrefs), boots from the GameApp scene and
+    /// enters the maze from the title.</summary>
+    public static void BootToMain(IEnumerable<string> prefs)
+    {
+        SeedAsHotUpdated(Start());
+        foreach (string kv in prefs)
+        {
+            string[] p = kv.Split('=', 2);
+            if (int.TryParse(p[1], out int n)) PlayerPrefs.SetInt(p[0], n); else PlayerPrefs.SetString(p[0], p[1]);
+        }
+        SceneManager.LoadScene("GameApp");
+        Assert.True(RunUntil(() => GameObject.Find("StartWindow/Start") != null));
+        EngineRuntime.Run(1.5f);
+        Click("StartWindow/Start");
+        Assert.True(RunUntil(() => MonoSingleton<LevelManager>.Instance.CurrentSceneId == "Main"));
+        EngineRuntime.Run(2);
+    }
+
+    /// <summary>Clicks as the Player does (the click must reach a handler), then runs a frame.</summary>
+    public static void Click(string path) => Click(GameObject.Find(path));
+
+    public static void Click(GameObject go)
+    {
+        StringWriter o = new StringWriter();
+        PlayerCommands.Click(go, o);
+        Assert.Equal("", o.ToString());
+        EngineRuntime.Step();
     }
 }

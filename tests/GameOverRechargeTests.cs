@@ -176,22 +176,8 @@ public class GameOverRechargeTests
     }
 
     /// <summary>Seeds the saved game (with overrides), boots and enters the maze from the title.</summary>
-    static void Boot(params string[] prefs)
-    {
-        Fresh.SeedAsHotUpdated(Fresh.Start());
-        foreach (string kv in Saved.Concat(prefs))
-        {
-            string[] p = kv.Split('=', 2);
-            if (int.TryParse(p[1], out int n)) PlayerPrefs.SetInt(p[0], n); else PlayerPrefs.SetString(p[0], p[1]);
-        }
-        if (prefs.Contains("conversationIndex=-1")) PlayerPrefs.DeleteKey("conversationIndex");
-        SceneManager.LoadScene("GameApp");
-        Assert.True(Fresh.RunUntil(() => GameObject.Find("StartWindow/Start") != null));
-        EngineRuntime.Run(1.5f);
-        Click("StartWindow/Start");
-        Assert.True(Fresh.RunUntil(() => MonoSingleton<LevelManager>.Instance.CurrentSceneId == "Main"));
-        EngineRuntime.Run(2);
-    }
+    static void Boot(params string[] prefs) => Fresh.BootToMain(prefs.Contains("conversationIndex=-1")   // no saved conversation index
+        ? Saved.Where(kv => !kv.StartsWith("conversationIndex")) : Saved.Concat(prefs));
 
     static void Fight(string tile = "2_1")
     {
@@ -223,13 +209,7 @@ public class GameOverRechargeTests
         return text == null ? null : text.GetComponent<Text>().text;
     }
 
-    static void Click(string path)
-    {
-        StringWriter o = new StringWriter();
-        PlayerCommands.Click(path, o);
-        Assert.Equal("", o.ToString());
-        EngineRuntime.Step();
-    }
+    static void Click(string path) => Fresh.Click(path);
 
     static CharacterPlayer Player() => MonoSingleton<EntityManager>.Instance.FindEntity(EntityInterface.playerID) as CharacterPlayer;
     static string Scene() => SceneManager.GetActiveScene().name;
