@@ -51,13 +51,13 @@ public class RechargeWindow : Window
     {
         Debug.Log("Exit");
         MonoSingleton<SoundManager>.Instance.PlayAudio("SE/button_back");
-        MonoSingleton<MainManager>.Instance.OpenClick();
         MonoSingleton<WindowManager>.Instance.CloseWindow(WindowID.RechargeWindow, false);
 
         if (!MonoSingleton<WindowManager>.Instance.IsWindowActive(WindowID.EquipmentWindow) && !MonoSingleton<WindowManager>.Instance.IsWindowActive(WindowID.BonusWindow) && !MonoSingleton<WindowManager>.Instance.IsWindowActive(WindowID.GameOverWindow))
         {
             if (UnityEngine.SceneManagement.SceneManager.GetActiveScene().name != "Fight")
             {
+                MonoSingleton<MainManager>.Instance.OpenClick();
                 MonoSingleton<WindowManager>.Instance.OpenWindow(WindowID.MainWindow);
             }
         }

@@ -101,7 +101,7 @@ public class GameOverRechargeTests
         EngineRuntime.Run(1);
         Click("EquipmentWindow/Top/gemstone");
         Click("RechargeWindow/Exit");
-        Assert.Equal((true, false), (wm.IsWindowActive(WindowID.EquipmentWindow), wm.IsWindowActive(WindowID.MainWindow)));
+        Assert.Equal((true, false, false), (wm.IsWindowActive(WindowID.EquipmentWindow), wm.IsWindowActive(WindowID.MainWindow), Taps()));
         Click("EquipmentWindow/Exit");
         EngineRuntime.Run(1);
 
@@ -111,7 +111,7 @@ public class GameOverRechargeTests
         EngineRuntime.Step();
         Assert.True(wm.IsWindowActive(WindowID.RechargeWindow));
         Click("RechargeWindow/Exit");
-        Assert.Equal((true, false), (wm.IsWindowActive(WindowID.BonusWindow), wm.IsWindowActive(WindowID.MainWindow)));
+        Assert.Equal((true, false, false), (wm.IsWindowActive(WindowID.BonusWindow), wm.IsWindowActive(WindowID.MainWindow), Taps()));
         PlayerCommands.Click(oneMore.Find("Exit").gameObject, TextWriter.Null);
         EngineRuntime.Run(1);
 
@@ -210,6 +210,9 @@ public class GameOverRechargeTests
     }
 
     static void Click(string path) => Fresh.Click(path);
+
+    /// <summary>Whether maze taps are on (the GameApp object's Click).</summary>
+    static bool Taps() => GameObject.Find("GameApp").GetComponent<Cloud.Click>().enabled;
 
     static CharacterPlayer Player() => MonoSingleton<EntityManager>.Instance.FindEntity(EntityInterface.playerID) as CharacterPlayer;
     static string Scene() => SceneManager.GetActiveScene().name;
