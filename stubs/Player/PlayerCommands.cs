@@ -118,7 +118,7 @@ public static class PlayerCommands
                     if (b != null) b.onClick.Invoke();
                     else ((EventTrigger)h).OnPointerClick(new PointerEventData(es) { clickCount = 1 });
                 }
-                catch (System.Exception e) { System.Console.Error.WriteLine(e); }
+                catch (System.Exception e) { Debug.LogException(e); }
             }
             if (!done) o.WriteLine("click: '" + path + "' is not interactable");
             return;
