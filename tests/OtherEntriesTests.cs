@@ -100,12 +100,13 @@ public class OtherEntriesTests
         StringWriter log = new StringWriter();
         TextWriter err = Console.Error;
         Console.SetError(log);
-        try { OpenExcel.OpenMonster(); }
+        // Called twice: the first call must leave Monster.xls closed.
+        try { OpenExcel.OpenMonster(); OpenExcel.OpenMonster(); }
         finally { Console.SetError(err); }
         // Monster.xls holds the Monster table; OpenMonster skips its header row.
-        string[] rows = File.ReadAllLines(Path.Combine(Fresh.Assets, "Bundles", "Monster.assetbundle")).Skip(1).Where(l => l.Length > 0).ToArray();
+        string[] rows = File.ReadAllLines(Path.Combine(Fresh.Assets, "Bundles", "Monster.assetbundle")).Skip(1).Where(l => l.Length > 0).Select(r => r.Split('|')[0]).ToArray();
         Assert.NotEmpty(rows);
-        Assert.Equal(rows.Select(r => r.Split('|')[0]), log.ToString().Split(Environment.NewLine, StringSplitOptions.RemoveEmptyEntries));
+        Assert.Equal(rows.Concat(rows), log.ToString().Split(Environment.NewLine, StringSplitOptions.RemoveEmptyEntries));
     }
 
     /// <summary>The boot up to the title screen, as the start does it after a hot update.</summary>

@@ -302,6 +302,7 @@ namespace Cloud
 
             IExcelDataReader excelReader = ExcelReaderFactory.CreateBinaryReader(fs);
             DataSet result = excelReader.AsDataSet();
+            fs.Close();
             for (int i = 1, length = result.Tables[0].Rows.Count; i < length; i++)
             {
                 Debug.Log(result.Tables[0].Rows[i][0]);
