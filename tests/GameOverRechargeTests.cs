@@ -44,6 +44,25 @@ public class GameOverRechargeTests
         Assert.Equal(monster.Attribute.Hp, monster.CurrHP);
     }
 
+    /// <summary>A save at 0 HP (the app was killed on the game-over screen) reopens GameOverWindow over the maze.</summary>
+    [Fact]
+    public void AfterARelaunchTheMazeWaitsUnderGameOverAndRebornRevivesThere()
+    {
+        Boot("currHp=0", "diamond=150");
+        Transform camera = GameObject.Find("Camera").transform;
+        Vector3 at = camera.position;
+        PlayerCommands.Tap("2_1", TextWriter.Null);
+        PlayerCommands.Drag(40, 40);
+        EngineRuntime.Run(2);
+        Assert.Equal(("Main", at, true), (Scene(), camera.position, GameObject.Find("GameOverWindow/Reborn") != null));
+
+        Click("GameOverWindow/Reborn");
+        CharacterPlayer player = Player();
+        Assert.Equal((50, player.Attribute.Hp), (player.Diamond, player.CurrHP));
+        Assert.True(MonoSingleton<WindowManager>.Instance.IsWindowActive(WindowID.MainWindow));
+        Fight();
+    }
+
     [Fact]
     public void RestartResetsThePlayerAndBuildsTheChaptersFirstMazeAnew()
     {

@@ -164,10 +164,23 @@ namespace Valmevia
                     rebornwatchTimes--;
                 }
             }
+            Monster monster = MonoSingleton<EntityManager>.Instance.FindEntity(EntityManager.monsterID) as Monster;
+            if (monster == null)
+            {
+                //  杀死App后重生：没有战斗中的怪物，回到迷宫
+                player.CurrHP = player.Attribute.Hp;
+                rebornTimes--;
+                if (bornmode == BornMode.USEDIAMOND)
+                {
+                    player.Diamond -= 100;
+                }
+                WindowManager.Instance.CloseWindow(WindowID.GameOverWindow);
+                WindowManager.Instance.OpenWindow(WindowID.MainWindow);
+                return;
+            }
+
             // 关闭界面点击
             WindowManager.Instance.EventSystem.enabled = false;
-
-            Monster monster = MonoSingleton<EntityManager>.Instance.FindEntity(EntityManager.monsterID) as Monster;
 
             player.ClearUseDice();
             monster.ClearUseDice();

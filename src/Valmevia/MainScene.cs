@@ -20,9 +20,6 @@ namespace Valmevia
 
             MonoSingleton<WindowManager>.Instance.OpenWindow(WindowID.MainWindow);
 
-            //  Player 被杀死Android后重生
-            SetPlayerCurHpForKillAppReBorn();
-
             //  初始化 name = Camera 游戏相机
             Cloud.Click touch = GameObject.Find ("GameApp").GetComponent<Cloud.Click>();
             // Click reads this camera for its raycasts, so it is bound again every time the scene
@@ -54,6 +51,9 @@ namespace Valmevia
             if (GameObject.Find("GameApp"))     //  因角色死亡调用存档会回到这里 要重新让点击管理器enable
                 GameObject.Find("GameApp").GetComponent<Cloud.Click>().enabled = true;
 
+            //  Player 被杀死Android后重生
+            SetPlayerCurHpForKillAppReBorn();
+
             //  触发剧情，当剧情结束会触发战斗
             MonoSingleton<ConversationManager>.Instance.StartMaze();
 
@@ -72,6 +72,9 @@ namespace Valmevia
             {
                 MonoSingleton<WindowManager>.Instance.CloseWindow(WindowID.MainWindow, false);
                 MonoSingleton<WindowManager>.Instance.OpenWindow(WindowID.GameOverWindow);
+                //  复活前不能点击迷宫、拖动相机
+                GameObject.Find("GameApp").GetComponent<Cloud.Click>().enabled = false;
+                GameObject.Find("Camera").GetComponent<CameraController>().enabled = false;
             }
         }
 
