@@ -204,8 +204,9 @@ public class BonusStoreBagTests
         }
     }
 
-    /// <summary>A slot's bag lists only that part, newest first; a swap puts the worn piece where the new one was and
-    /// HP follows a head; selling one of two identical pieces removes one entry.</summary>
+    /// <summary>A slot's bag lists only that part, newest first, under its one worn piece; dragging the list a row down
+    /// centres the next row, which equips; a swap puts the worn piece where the new one was and HP follows a head;
+    /// a new opening starts at the top; selling one of two identical pieces removes one entry.</summary>
     [Fact]
     public void TheBagListsOnlyThatPartAndASwapKeepsTheWornPieceInItsPlace()
     {
@@ -214,14 +215,19 @@ public class BonusStoreBagTests
         Click("MainWindow/Equip");
         Click("EquipmentWindow/Equipments/Head/Item");
         Assert.Equal(new[] { "皮盔 Lv 2", "秘银盔 Lv 1", "皮盔 Lv 2" }, BagRows().Select(r => r.transform.Find("Name").GetComponent<Text>().text + " " + r.transform.Find("Level").GetComponent<Text>().text));
+        Assert.Equal(new[] { "布帽" }, Worn());
         int headHp = new Equipment(OpenDatabase.EquipmentData[13], 1).hp;
-        Click(BagRows()[1]);
+        StringWriter o = new StringWriter();
+        PlayerCommands.Scroll("Bag/Panel/Item", 110, o);
+        Assert.Equal("", o.ToString());
+        Click("BagWindow/Bag/Panel/Item/SellButton");
         Assert.Equal(150 - 20 + headHp, p.Attribute.Hp);
         Assert.Equal(p.Attribute.Hp, PlayerPrefs.GetInt("hp"));
         Assert.Equal("0006,002|0005,001|0002,001|0006,002|", p.items);
         Assert.Equal("0014,001", PlayerPrefs.GetString("head"));
         Click("EquipmentWindow/Equipments/Head/Item");
         Assert.Equal(new[] { "皮盔", "布帽", "皮盔" }, BagRows().Select(r => r.transform.Find("Name").GetComponent<Text>().text));
+        Assert.Equal(new[] { "秘银盔" }, Worn());
         Click("BagWindow/Bag/Panel/Item/SellButton/Sell");
         Click("BagWindow/Bag/Panel/Item/SellButton/Price");
         Assert.Equal("0005,001|0002,001|0006,002|", p.items);
@@ -258,6 +264,9 @@ public class BonusStoreBagTests
     /// <summary>The bag's rows top down (the centred row moves itself to the last sibling).</summary>
     static List<GameObject> BagRows() => GameObject.Find("BagWindow/Bag/Panel").transform.Cast<Transform>()
         .OrderByDescending(t => t.localPosition.y).Select(t => t.gameObject).ToList();
+
+    static IEnumerable<string> Worn() => GameObject.Find("BagWindow/CurrentEquipmentRoot").transform.Cast<Transform>()
+        .Select(t => t.Find("Name").GetComponent<Text>().text);
 
     /// <summary>The bag (playerItems) as table rows and levels, oldest first.</summary>
     static List<(EquipmentStruct row, int level)> Items() => Player().items.Split('|', StringSplitOptions.RemoveEmptyEntries)

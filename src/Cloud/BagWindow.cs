@@ -389,6 +389,10 @@ namespace Cloud
             // appear only on this opening.
             newNumber = player.hasNew[System.Convert.ToInt32(part)];   //包裹新装备的数量
             player.hasNew[System.Convert.ToInt32(part)] = 0;
+            // The worn-slot display is created anew on every opening, so the previous one is
+            // destroyed here to avoid stacking copies.
+            if (currentEquipment != null)
+                GameObject.Destroy(currentEquipment.Item);
             currentEquipment = new BagItem(player.Equipments[System.Convert.ToInt32(part)], Root);
             // The worn-slot display is for viewing only, so clicking it does nothing.
             currentEquipment.button.enabled = false;
@@ -397,9 +401,6 @@ namespace Cloud
         void BackEquipmentWindow(GameObject go)
         {
            Valmevia.SoundManager.Instance.PlayAudio("SE/button_back");
-            // The worn-slot display is created anew on every opening, so it is destroyed here to
-            // avoid stacking copies.
-            GameObject.Destroy(currentEquipment.Item);
             WindowManager.Instance.CloseWindow(WindowID.BagWindow, false);
             WindowManager.Instance.OpenWindow(WindowID.EquipmentWindow);
         }

@@ -1,5 +1,5 @@
 // Stand-in for the Unity player's input and screen (Unity engine, not available here): the commands
-// screen, tree, click, tap, drag, load, wait, quit. Each command runs one frame after it; wait runs more.
+// screen, tree, click, tap, drag, scroll, load, wait, quit. Each command runs one frame after it; wait runs more.
 using System.Globalization;
 using System.IO;
 using System.Linq;
@@ -34,6 +34,7 @@ public static class PlayerCommands
             case "click": Click(arg, o); break;
             case "tap": Tap(arg, o); return true;
             case "drag": Drag(Num(a, 1), Num(a, 2)); return true;
+            case "scroll": Scroll(a.Length > 1 ? a[1] : null, Num(a, 2), o); return true;
             case "load": SceneManager.LoadScene(arg); break;
             case "wait": EngineRuntime.Run(Num(a, 1)); return true;
             case "quit": EngineRuntime.Quit(); return false;
@@ -137,6 +138,25 @@ public static class PlayerCommands
             foreach (EventSystem es in r.GetComponentsInChildren<EventSystem>(false))
                 if (es.enabled && es.gameObject.activeInHierarchy) return es;
         return null;
+    }
+
+    /// <summary>As a finger on a UI list: the nearest enabled ScrollRect up from PATH is dragged by dy over five
+    /// frames. No drag without an enabled EventSystem.</summary>
+    public static void Scroll(string path, float dy, TextWriter o)
+    {
+        GameObject go = Find(path, "scroll", o);
+        if (go == null) return;
+        EventSystem es = ActiveEventSystem();
+        ScrollRect list = null;
+        for (Transform t = go.transform; t != null && list == null; t = t.parent)
+            list = Own<ScrollRect>(t.gameObject).FirstOrDefault(s => s.enabled);
+        if (es == null) o.WriteLine("scroll: ignored, no enabled EventSystem");
+        else if (list == null) o.WriteLine("scroll: '" + path + "' is in no enabled ScrollRect");
+        else for (int i = 0; i < 5; i++)
+        {
+            list.OnDrag(new PointerEventData(es) { delta = new Vector2(0, dy / 5) });
+            EngineRuntime.Step();
+        }
     }
 
     /// <summary>Puts the object under the pointer, presses the mouse for one frame and releases it the next.</summary>

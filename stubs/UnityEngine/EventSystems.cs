@@ -12,6 +12,7 @@ namespace UnityEngine.EventSystems
     {
         public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
         public int clickCount { get; set; }
+        public Vector2 delta { get; set; }
     }
 
     public class EventTrigger : MonoBehaviour

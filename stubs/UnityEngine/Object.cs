@@ -243,8 +243,17 @@ namespace UnityEngine
 
     public sealed class RectTransform : Transform
     {
-        public Vector2 offsetMin { get; set; }
-        public Vector2 offsetMax { get; set; }
+        // As Unity's: the lower-left and upper-right corners from the anchors; setting one moves that edge alone.
+        public Vector2 offsetMin
+        {
+            get { return new Vector2(anchoredPosition.x - sizeDelta.x * pivot.x, anchoredPosition.y - sizeDelta.y * pivot.y); }
+            set { Vector2 d = value - offsetMin; sizeDelta -= d; anchoredPosition += new Vector2(d.x * (1 - pivot.x), d.y * (1 - pivot.y)); }
+        }
+        public Vector2 offsetMax
+        {
+            get { return new Vector2(anchoredPosition.x + sizeDelta.x * (1 - pivot.x), anchoredPosition.y + sizeDelta.y * (1 - pivot.y)); }
+            set { Vector2 d = value - offsetMax; sizeDelta += d; anchoredPosition += new Vector2(d.x * pivot.x, d.y * pivot.y); }
+        }
         public Vector2 pivot { get; set; } = new Vector2(0.5f, 0.5f);
         public Vector2 sizeDelta { get; set; } = new Vector2(100f, 100f);
         public Vector2 anchoredPosition
@@ -257,7 +266,7 @@ namespace UnityEngine
         internal override void CopyFrom(Transform s)
         {
             base.CopyFrom(s);
-            if (s is RectTransform r) { offsetMin = r.offsetMin; offsetMax = r.offsetMax; pivot = r.pivot; sizeDelta = r.sizeDelta; }
+            if (s is RectTransform r) { pivot = r.pivot; sizeDelta = r.sizeDelta; }
         }
     }
 

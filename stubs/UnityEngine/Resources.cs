@@ -244,7 +244,11 @@ namespace UnityEngine
                 if (typeof(Component).IsAssignableFrom(t)) throw new FormatException("no object '" + s + "' with a " + t.Name + " in the view");
                 return Resources.Placeholder(t, s);
             }
-            if (t == typeof(Vector3)) { float[] v = s.Split(',').Select(x => float.Parse(x, CultureInfo.InvariantCulture)).ToArray(); return new Vector3(v[0], v[1], v[2]); }
+            if (t == typeof(Vector3) || t == typeof(Vector2))
+            {
+                float[] v = s.Split(',').Select(x => float.Parse(x, CultureInfo.InvariantCulture)).ToArray();
+                return t == typeof(Vector2) ? (object)new Vector2(v[0], v[1]) : new Vector3(v[0], v[1], v[2]);
+            }
             return System.Convert.ChangeType(s, t, CultureInfo.InvariantCulture);
         }
     }

@@ -1,4 +1,4 @@
-// Stand-in for Unity's UI components (UnityEngine.UI, Canvas, UIBehaviour) (Unity engine, not available here).
+// Stand-in for Unity's UI components (UnityEngine.UI, Canvas, UIBehaviour, ScrollRect) (Unity engine, not available here).
 using UnityEngine.EventSystems;
 using UnityEngine.Events;
 
@@ -54,6 +54,16 @@ namespace UnityEngine.UI
         public float minValue { get => min; set { min = value; this.value = v; } }
         public float maxValue { get => max; set { max = value; this.value = v; } }
         public float value { get => v; set => v = Mathf.Clamp(value, min, max); }
+    }
+
+    /// <summary>A vertical drag moves the content by the pointer's movement.</summary>
+    public class ScrollRect : UIBehaviour
+    {
+        public RectTransform content { get; set; }
+        public void OnDrag(PointerEventData eventData)
+        {
+            content.anchoredPosition += new Vector2(0, eventData.delta.y);
+        }
     }
 
     public class CanvasScaler : UIBehaviour
