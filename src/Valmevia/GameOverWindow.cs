@@ -164,16 +164,18 @@ namespace Valmevia
                     rebornwatchTimes--;
                 }
             }
+            player.CurrHP = player.Attribute.Hp;
+
+            rebornTimes--;
+            if (bornmode == BornMode.USEDIAMOND)
+            {
+                player.Diamond -= 100;
+            }
+
             Monster monster = MonoSingleton<EntityManager>.Instance.FindEntity(EntityManager.monsterID) as Monster;
             if (monster == null)
             {
                 //  杀死App后重生：没有战斗中的怪物，回到迷宫
-                player.CurrHP = player.Attribute.Hp;
-                rebornTimes--;
-                if (bornmode == BornMode.USEDIAMOND)
-                {
-                    player.Diamond -= 100;
-                }
                 WindowManager.Instance.CloseWindow(WindowID.GameOverWindow);
                 WindowManager.Instance.OpenWindow(WindowID.MainWindow);
                 return;
@@ -186,14 +188,7 @@ namespace Valmevia
             monster.ClearUseDice();
             player.shield = 0;
             monster.shield = 0;
-            player.CurrHP = player.Attribute.Hp;
             monster.CurrHP = monster.Attribute.Hp;
-
-            rebornTimes--;
-            if (bornmode == BornMode.USEDIAMOND)
-            {
-                player.Diamond -= 100;
-            }
 
             // 更新战斗状态为重新可摇骰子状态
             MonoSingleton<FightManager>.Instance.FightStat = FightStat.None;

@@ -73,8 +73,7 @@ namespace Valmevia
                 MonoSingleton<WindowManager>.Instance.CloseWindow(WindowID.MainWindow, false);
                 MonoSingleton<WindowManager>.Instance.OpenWindow(WindowID.GameOverWindow);
                 //  复活前不能点击迷宫、拖动相机
-                GameObject.Find("GameApp").GetComponent<Cloud.Click>().enabled = false;
-                GameObject.Find("Camera").GetComponent<CameraController>().enabled = false;
+                MonoSingleton<MainManager>.Instance.CloseClick();
             }
         }
 
