@@ -110,6 +110,17 @@ public class FightTests
         Assert.Contains(",202,1|", PlayerPrefs.GetString("mazeRoot"));     // the new maze's boss
     }
 
+    /// <summary>The Fight scene loaded with no monster entity (as the Player's load does) still turns input back on.</summary>
+    [Fact]
+    public void TheFightSceneTurnsInputBackOnWithoutAMonster()
+    {
+        Boot();
+        SceneManager.LoadScene("Fight");
+        Assert.True(Fresh.RunUntil(() => Scene() == "Fight"));
+        EngineRuntime.Run(1.5f);
+        Assert.True(MonoSingleton<WindowManager>.Instance.EventSystem.enabled);
+    }
+
     /// <summary>The player's first die carries the skill (the second none, the monster's none); the hit after the compare
     /// goes to the monster or the player as given; expected HP changes are at the compare and from the hit.</summary>
     [Theory]

@@ -45,8 +45,10 @@ namespace Valmevia
             }
 
             //记录 战斗开始前角色的 atk
-            MonoSingleton<FightManager>.Instance.initPlayerAtk = player.Attribute.Atk;
-            MonoSingleton<FightManager>.Instance.initMonsterAtk = monster.Attribute.Atk;
+            if (player != null)
+                MonoSingleton<FightManager>.Instance.initPlayerAtk = player.Attribute.Atk;
+            if (monster != null)
+                MonoSingleton<FightManager>.Instance.initMonsterAtk = monster.Attribute.Atk;
 
             MonoSingleton<FightManager>.Instance.SetFightCharacter(player, monster);
 
