@@ -62,9 +62,12 @@ public class FightTests
         Fight("0_1");
         CharacterPlayer p = Player();
         Assert.NotNull(GameObject.Find("MazeRoot(Clone)/0_1/0_1"));
-        Monster().CurrHP = 1;       // one hit from the end (the round above gets there)
+        Monster m = Monster();
+        m.CurrHP = 1;               // one hit from the end (the round above gets there)
         int[] before = { p.Attribute.Atk, p.Attribute.Hp, p.Diamond };
-        Assert.True(Fresh.RunUntil(() => { Roll(); return MonoSingleton<LevelManager>.Instance.CurrentSceneId == "Main"; }, 60));
+        Assert.True(Fresh.RunUntil(() => { Roll(); return m.CurrHP == 0; }, 60));
+        Assert.Equal(0f, HpBar("MonsterHp"));      // 0 HP: an empty bar, not 0/0
+        Assert.True(Fresh.RunUntil(() => MonoSingleton<LevelManager>.Instance.CurrentSceneId == "Main", 60));
         // DropConfig level 2: atk 2..4, hp 8..15 or diamonds 2..4 — exactly one of them.
         int[] gain = { p.Attribute.Atk - before[0], p.Attribute.Hp - before[1], p.Diamond - before[2] };
         Assert.Equal(2, gain.Count(g => g == 0));
@@ -152,6 +155,7 @@ public class FightTests
             Assert.Equal(skill == "Luck" ? 3 : 0, p.AditionalRollNum);
             Assert.Equal((skill == "Boost" ? 37 : 25, skill == "Defend" ? 6 : 12), (p.Attribute.Atk, m.Attribute.Atk));
             Assert.Equal((skill == "Cyclone" ? 2 : 1, skill == "Shield" ? 25 : 0), (p.crit, p.shield));
+            Assert.Equal((p.CurrHP - p.shield) / 150.0, HpBar("PlayerHp"), 3);     // the shield takes its share of max HP off the bar
         });
         Assert.Equal((atCompare[0] + monsterHit, atCompare[1] + playerHit), (m.CurrHP, p.CurrHP));
         Assert.Equal((25, 12, 1, 0), (p.Attribute.Atk, m.Attribute.Atk, p.crit, p.shield));
@@ -330,6 +334,7 @@ public class FightTests
     static void Click(GameObject go) => Fresh.Click(go);
 
     static string Text(string path) => GameObject.Find(path).GetComponent<Text>().text;
+    static float HpBar(string name) => GameObject.Find("FightWindow/Top/" + name).GetComponent<Slider>().value;
     static FightManager Fight() => MonoSingleton<FightManager>.Instance;
     static CharacterPlayer Player() => MonoSingleton<EntityManager>.Instance.FindEntity(EntityInterface.playerID) as CharacterPlayer;
     static Monster Monster() => MonoSingleton<EntityManager>.Instance.FindEntity(EntityManager.monsterID) as Monster;

@@ -374,7 +374,7 @@ namespace Valmevia
         {
             var player = MonoSingleton<EntityManager>.Instance.FindEntity(EntityInterface.playerID) as CharacterPlayer;
 
-            float playerHp = player.CurrHP;
+            float playerHp = player.Attribute.Hp;
             float shield = player.shield;
 
         
@@ -387,7 +387,7 @@ namespace Valmevia
 
             var monster = MonoSingleton<EntityManager>.Instance.FindEntity(EntityManager.monsterID) as Monster;
 
-            playerHp = monster.CurrHP;
+            playerHp = monster.Attribute.Hp;
             shield = monster.shield;
 
             value = (shield) / playerHp;
