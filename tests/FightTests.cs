@@ -124,6 +124,15 @@ public class FightTests
         Assert.True(MonoSingleton<WindowManager>.Instance.EventSystem.enabled);
     }
 
+    /// <summary>A boss tile that the save marks cleared (id -1, boss flag 1) comes back empty, not as a random boss.</summary>
+    [Fact]
+    public void ASavedClearedBossTileComesBackEmpty()
+    {
+        Boot("mazeRoot=0,1,101,0|2,1,-1,1|1,0,1002,0|");
+        Assert.NotNull(GameObject.Find("MazeRoot(Clone)/2_1"));
+        Assert.Null(GameObject.Find("MazeRoot(Clone)/2_1/2_1"));
+    }
+
     /// <summary>The player's first die carries the skill (the second none, the monster's none); the hit after the compare
     /// goes to the monster or the player as given; expected HP changes are at the compare and from the hit.</summary>
     [Theory]

@@ -499,9 +499,9 @@ namespace Valmevia
                 int id = Convert.ToInt32(info[2]);      // 事件id
                 string isBoss = info[3];                // 是否boss
                 // The boss flag is checked before the id switch, so boss ids never fall into the
-                // 1001/1002/1003 cases. A boss record cleared to -1 still goes to CreateBoss,
-                // which then picks a random boss because no boss has id "-1".
-                if (isBoss == "1")
+                // 1001/1002/1003 cases. A boss record cleared to -1 goes to the switch and stays
+                // an empty tile.
+                if (isBoss == "1" && id != -1)
                 {
                     CreateBoss(x, y, id);
                 }
