@@ -274,6 +274,26 @@ public class FightTests
             Assert.Equal(Enumerable.Range(1, faces), Enumerable.Range(0, 3000).Select(i => MonoSingleton<DiceManager>.Instance.GetRollNum(faces)).Distinct().OrderBy(n => n));
     }
 
+    /// <summary>Unity enters a triggered state at the animator's next update: the roll's callback waits until Roll was entered and left.</summary>
+    [Fact]
+    public void ARollCompletesOnlyOnceTheAnimatorHasPlayedRoll()
+    {
+        Fresh.Start();
+        GameObject model = new GameObject("model");
+        Animator animator = model.AddComponent<Animator>();
+        PlayerController controller = model.AddComponent<PlayerController>();
+        int done = 0;
+        controller.Roll(() => done++);
+        animator.Play("Stand");              // the trigger not yet taken up
+        EngineRuntime.Step();
+        Assert.Equal(0, done);
+        animator.Play("Roll");
+        EngineRuntime.Step();
+        animator.Play("Stand");
+        EngineRuntime.Step();
+        Assert.Equal(1, done);
+    }
+
     /// <summary>Lead D3: the diamond weight is the row's own. Drawn through the drop the monster's death calls.</summary>
     [Fact]
     public void TheDropIsDrawnByEachRewardsOwnWeight()

@@ -22,6 +22,7 @@ namespace Valmevia
         /// </summary>
         private Action rollComplete;
         private bool rolling;
+        private bool rollEntered;
         private bool rotating;
         private Action rotateComplete;
         private float rotatLastTime;
@@ -78,6 +79,7 @@ namespace Valmevia
             {
                 rollComplete = action;
                 rolling = true;
+                rollEntered = false;
                 animator.SetTrigger(EntityAnimation.Roll.ToString());
             }
         }
@@ -102,11 +104,14 @@ namespace Valmevia
         {
             if (rolling)
             {
-                // The roll counts as finished once layer 0 leaves the Roll state, which needs the
-                // trigger to have moved into Roll already; checked in the same frame, it may fire
-                // the callback early.
+                // The roll counts as finished once layer 0 has entered the Roll state and left it
+                // again; the animator takes up the trigger (or ends a blend) only at a later update.
                 var info = animator.GetCurrentAnimatorStateInfo(0);
-                if (!info.IsName(EntityAnimation.Roll.ToString()))
+                if (info.IsName(EntityAnimation.Roll.ToString()))
+                {
+                    rollEntered = true;
+                }
+                else if (rollEntered)
                 {
                     // Without a callback, rolling stays true and this check keeps running every
                     // frame.
