@@ -484,10 +484,10 @@ namespace Valmevia
                 int diamondProbability = Convert.ToInt32(dropDataItem.diamondProbability);
 
                 int totalProbability = atkProbability + hpProbability + diamondProbability;
-                // Weighted pick: Range(0, total+1) gives 0..total inclusive, then each weight is
+                // Weighted pick: Range(1, total+1) gives 1..total inclusive, then each weight is
                 // subtracted in turn. With weights 30/30/40, a roll of 30 still gives attack
                 // because of the <= test.
-                int first = UnityEngine.Random.Range(0, totalProbability + 1);
+                int first = UnityEngine.Random.Range(1, totalProbability + 1);
                 first -= atkProbability;
                 if (first <= 0)
                 {

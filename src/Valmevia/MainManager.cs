@@ -843,10 +843,10 @@ namespace Valmevia
                 int x = UnityEngine.Random.Range(0, size.length);
                 int y = UnityEngine.Random.Range(0, size.width);
 
-                // The bound is exclusive, so currRatio runs from 0 through the total inclusive.
-                // With weights 3 and 5 (total 8), a roll of 0 to 3 picks the first entry and 4 to
-                // 8 the second.
-                int currRatio = UnityEngine.Random.Range(0, totalMonsterProbability + 1);
+                // The bound is exclusive, so currRatio runs from 1 through the total inclusive.
+                // With weights 3 and 5 (total 8), a roll of 1 to 3 picks the first entry and 4 to
+                // 8 the second; an entry of weight 0 is never picked.
+                int currRatio = UnityEngine.Random.Range(1, totalMonsterProbability + 1);
 
                 if (mazeMap[x, y].Accessible)
                 {
@@ -1093,13 +1093,14 @@ namespace Valmevia
                 eventNumberOfCreation = mazeEvent.boss;
                 while (eventNumberOfCreation > 0)
                 {
+                    monsterConfig = new MonsterStruct();
                     // 随机选择合适的节点
                     int x = UnityEngine.Random.Range(0, size.length);
                     int y = UnityEngine.Random.Range(0, size.width);
 
                     // This roll uses only the boss weights. It must match the entries that pass
                     // the null-index test below.
-                    int currRatio = UnityEngine.Random.Range(0, totalBossProbability + 1);
+                    int currRatio = UnityEngine.Random.Range(1, totalBossProbability + 1);
 
                     if (mazeMap[x, y].Accessible)
                     {
@@ -1127,9 +1128,8 @@ namespace Valmevia
 
                         }
 
-                        // monsterConfig is declared outside the loops, so here it can still hold
-                        // the last normal monster or the previous boss. When the weighted pick
-                        // finds no boss, that leftover value is used rather than a random boss.
+                        // monsterConfig is cleared at the top of each draw, so when the weighted
+                        // pick finds no boss, a random boss is used.
                         if(monsterConfig.id == null)
                         {
                             monsterConfig = OpenDatabase.BossData[UnityEngine.Random.Range(0, OpenDatabase.BossData.Count)];
