@@ -29,9 +29,9 @@ namespace Valmevia
 
         void Awake()
         {
-            // The serialized animator is always replaced by the component on this object, which is
-            // null if the Animator sits on a child.
-            animator = GetComponent<Animator>();
+            // The serialized animator is kept; only without one is the component on this object
+            // taken.
+            if (animator == null) animator = GetComponent<Animator>();
             // Effects start hidden and only show when Play runs; subclasses can override this in
             // OnAwake.
             gameObject.SetActive(false);

@@ -10,9 +10,6 @@ public class CameraController:MonoBehaviour
     	// Update is called once per frame
 		void Update () {
 
-            // Clamping first keeps the camera inside x in [-7, 7] and y in [-15, 15] before this
-            // frame's drag is applied.
-            transform.position = new Vector3(Mathf.Clamp(transform.position.x, -7, 7), Mathf.Clamp(transform.position.y, -15, 15), transform.position.z);
             if (Input.touchCount > 0)
             {
 
@@ -28,6 +25,9 @@ public class CameraController:MonoBehaviour
                 Vector3 pos = new Vector3(Input.GetAxis("Mouse X") * 0.5f,Input.GetAxis("Mouse Y") * 0.5f,0);
                 transform.position -=   pos;
                 }
+            // Clamping after this frame's drag keeps the camera inside x in [-7, 7] and y in
+            // [-15, 15] on every frame shown.
+            transform.position = new Vector3(Mathf.Clamp(transform.position.x, -7, 7), Mathf.Clamp(transform.position.y, -15, 15), transform.position.z);
         }
 
     }

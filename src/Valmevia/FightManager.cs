@@ -454,8 +454,8 @@ namespace Valmevia
             trigger.color = new Color(0f, 0f, 0f, 0f);
             EventTriggerListener.Get(button).onClick = EnterPortal;
 
-            StopCoroutine(fightWindow.ReduceMonsterHpO());
-            StopCoroutine(fightWindow.ReducePlayerHpO());
+            fightWindow.StopCoroutine("ReduceMonsterHpO");
+            fightWindow.StopCoroutine("ReducePlayerHpO");
             monster.ClearUseDice();
             player.ClearUseDice();
             MonoSingleton<ConversationManager>.Instance.BossDie();

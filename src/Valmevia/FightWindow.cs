@@ -530,11 +530,11 @@ namespace Valmevia
             UpdateShield();
 
             // StartCoroutine is only valid on an active object, so the drain animation is skipped
-            // while the window is hidden.
+            // while the window is hidden. Started by name so BossBox can stop them.
             if (this.gameObject.activeInHierarchy)
             {
-                StartCoroutine(ReduceMonsterHpO());
-                StartCoroutine(ReducePlayerHpO());
+                StartCoroutine("ReduceMonsterHpO");
+                StartCoroutine("ReducePlayerHpO");
             }
             
         }

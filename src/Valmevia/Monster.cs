@@ -94,6 +94,7 @@ namespace Valmevia
             {
                 Debug.Log("Model is  null");
                 Debug.Log("monsterModelName:  " + monsterModelName);
+                playerController = entityRoot.AddComponent<PlayerController>();
             }
 
             playerController.Idle();
