@@ -48,6 +48,29 @@ public class OtherEntriesTests
         Assert.Equal("Main", SceneManager.GetActiveScene().name);
     }
 
+    /// <summary>A scene that skips its exit fade (OnCanChangeScene false) lets each later ChangeScene load as well.</summary>
+    [Fact]
+    public void ChangeSceneFromASceneWithoutAnExitFadeLoadsEveryTime()
+    {
+        Fresh.Start();
+        EngineRuntime.RegisterScene("NoFade", () => new GameObject("NoFadeScene").AddComponent<NoFadeScene>());
+        SceneManager.LoadScene("NoFade");
+        EngineRuntime.Step();
+        int first = NoFadeScene.entered;
+        for (int i = 1; i <= 2; i++)
+        {
+            MonoSingleton<LevelManager>.Instance.ChangeScene("NoFade");
+            Assert.True(Fresh.RunUntil(() => NoFadeScene.entered == first + i, 5), "change " + i + " not loaded");
+        }
+    }
+
+    sealed class NoFadeScene : Valmevia.Scene
+    {
+        public static int entered;
+        protected override void OnSceneInit() { m_Id = "NoFade"; entered++; }
+        public override bool OnCanChangeScene() { return false; }
+    }
+
     [Fact]
     public void GetTextReturnsTheRowOfTheCurrentLanguage()
     {

@@ -116,6 +116,7 @@ namespace Valmevia
             else
             {
                 //无动画
+                m_NextSceneId = string.Empty;
                 yield return new WaitForEndOfFrame();
             }
 
