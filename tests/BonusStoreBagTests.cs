@@ -234,6 +234,18 @@ public class BonusStoreBagTests
         Assert.Equal(50 + 10, p.Diamond);
     }
 
+    /// <summary>A fight's one-shot dice throw (PlayAudio(name, false), gone after 3 s) leaves the bonus roll's throw audible.</summary>
+    [Fact]
+    public void TheBonusRollSoundsItsThrowAfterAFightsOneShotThrow()
+    {
+        Boot();
+        MonoSingleton<SoundManager>.Instance.PlayAudio("SE/throw", false);      // as CharacterPlayer and Monster roll
+        EngineRuntime.Run(3.5f);
+        Click("MainWindow/Top/Box");
+        Click("BonusWindow/RollDice/Start");
+        Assert.Contains(MonoSingleton<SoundManager>.Instance.GetComponentsInChildren<AudioSource>(), s => s.name == "SE/throw" && s.isPlaying);
+    }
+
     static void Boot(params string[] prefs) => Fresh.BootToMain(Saved.Concat(prefs));
 
     /// <summary>RollDice/Start, then frames until the roll ends; true on a win.</summary>

@@ -166,6 +166,8 @@ namespace Valmevia
 
         private AudioData CreateAudioData(string audioName)
         {
+            // Entries whose object is gone (one-shots after their 3 s) are dropped first.
+            audioList.RemoveAll(item => item.AudioGo == null);
             AudioData newAudioItem = new AudioData(audioName);
             newAudioItem.name = audioName;
             audioList.Add(newAudioItem);
@@ -173,13 +175,13 @@ namespace Valmevia
         }
 
         /// <summary>
-        /// Linear search; the first entry with a matching name wins.
+        /// Linear search; the first entry with a matching name whose object still exists wins.
         /// </summary>
         public AudioData GetAudioData(string audioName)
         {
             for (int i = 0; i < audioList.Count; i++)
             {
-                if (audioList[i].name == audioName)
+                if (audioList[i].name == audioName && audioList[i].AudioGo != null)
                 {
                     return audioList[i];
                 }
