@@ -12,16 +12,18 @@ namespace Valmevia
         Tweener fadeTweener;
 
         /// <summary>
-        /// Only one fade panel is tracked. An existing panel is made transparent and its tween is
-        /// completed, which runs its callback, then it is destroyed after 3 s.
+        /// Only one fade panel is tracked. An existing panel's tween is completed, which runs its
+        /// callback, then the panel is made transparent and destroyed after 3 s.
         /// </summary>
         public GameObject CreateFadePanel(GameObject parent, Color color, float toAlpha, float timeSec, Action onComplete, bool autoKill = false)
         {
             if (fadePanel != null)
             {
-                fadePanel.GetComponent<Image>().color = new Color(0f, 0f, 0f, 0f);
+                // The callback may drop fadePanel (RemoveFadePanel), so the old panel is kept here.
+                GameObject oldPanel = fadePanel;
                 fadeTweener.Complete();
-                UnityEngine.Object.Destroy(fadePanel, 3f);
+                oldPanel.GetComponent<Image>().color = new Color(0f, 0f, 0f, 0f);
+                UnityEngine.Object.Destroy(oldPanel, 3f);
             }
             fadeSequence = DOTween.Sequence();
             // With a null parent no panel is made, onComplete is never called, and the previous
