@@ -12,7 +12,8 @@ namespace Valmevia
         protected bool start;
 
         /// <summary>
-        /// Static reference to the most recently awakened entry point.
+        /// Static reference to the first awakened entry point; a later one (the same scene loaded
+        /// again) destroys its own object.
         /// </summary>
         public static GameFrame game = null;
 
@@ -31,9 +32,10 @@ namespace Valmevia
 
         void Awake()
         {
-            if (game != null && game == this)
+            if (game != null && game != this)
             {
-                DestroyImmediate(GameFrame.game);
+                DestroyImmediate(gameObject);
+                return;
             }
             GameFrame.game = this;
             // Keeps the entry point alive across scene loads.
