@@ -64,6 +64,35 @@ public class StartTests
         Assert.Equal("Main", SceneManager.GetActiveScene().name);
     }
 
+    /// <summary>A double click on the title starts two exit fades; once the maze has faded in, no panel is left black over it.</summary>
+    [Fact]
+    public void ADoubleClickOnTheTitleLeavesNoBlackPanelOverTheMaze()
+    {
+        Fresh.SeedAsHotUpdated(Fresh.Start());
+        SceneManager.LoadScene("GameApp");
+        Assert.True(Fresh.RunUntil(() => Title() != null));
+        EngineRuntime.Run(1.5f);
+        Fresh.Click("StartWindow/Start");
+        Fresh.Click("StartWindow/Start");
+        Assert.True(Fresh.RunUntil(() => MonoSingleton<LevelManager>.Instance.CurrentSceneId == "Main"));
+        EngineRuntime.Run(1.5f);    // the maze's fade-in
+        Assert.All(GameObject.Find("UIRoot").GetComponentsInChildren<Image>(false).Where(i => i.name == "FadePanel(Clone)"), i => Assert.Equal(0f, i.color.a));
+    }
+
+    /// <summary>Loading the GameApp scene again (its entry point is kept across loads) neither boots again nor leaves a second GameApp.</summary>
+    [Fact]
+    public void LoadingTheGameAppSceneAgainKeepsTheFirstEntryPoint()
+    {
+        Fresh.SeedAsHotUpdated(Fresh.Start());
+        SceneManager.LoadScene("GameApp");
+        Assert.True(Fresh.RunUntil(() => Title() != null));
+        GameFrame first = GameFrame.game;
+        SceneManager.LoadScene("GameApp");
+        EngineRuntime.Run(3f);
+        Assert.Same(first, GameFrame.game);
+        Assert.Single(EngineRuntime.Roots, g => g.name == "GameApp");
+    }
+
     static GameObject Title()
     {
         GameObject w = GameObject.Find("StartWindow");
