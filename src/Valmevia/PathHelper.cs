@@ -85,8 +85,9 @@ namespace Valmevia
             var files = source.GetFiles();
             for (var i = 0; i < files.Length; i++)
             {
-                // Files are joined with a backslash and overwrite any existing copy in the target.
-                File.Copy(files[i].FullName, target.FullName + @"\" + files[i].Name, true);
+                // Files are joined with the platform's separator and overwrite any existing copy in
+                // the target.
+                File.Copy(files[i].FullName, Path.Combine(target.FullName, files[i].Name), true);
             }
 
             var dirs = source.GetDirectories();
@@ -94,7 +95,7 @@ namespace Valmevia
             {
                 // Each subfolder goes through the same checks, so the target tree mirrors the
                 // source tree level by level.
-                CopyDirectory(dirs[j].FullName, target.FullName + @"\" + dirs[j].Name);
+                CopyDirectory(dirs[j].FullName, Path.Combine(target.FullName, dirs[j].Name));
             }
         }
         /// <summary>
@@ -121,7 +122,7 @@ namespace Valmevia
         {
             if (Directory.Exists(path))
             {
-                Directory.Delete(path, true);
+                Directory.Delete(path, recursive);
             }
         }
 
@@ -240,9 +241,9 @@ namespace Valmevia
         {
             try
             {
-                // Deleting the destination first means a file that already exists gets replaced
-                // even when overwrite is false.
-                if (File.Exists(destFileName))
+                // The destination is deleted first only when overwrite is true; otherwise an
+                // existing file makes File.Copy fail and stays as it is.
+                if (overwrite && File.Exists(destFileName))
                 {
                     File.Delete(destFileName);
                 }
@@ -416,9 +417,9 @@ namespace Valmevia
 
                 foreach (string sp in filePathes)
                 {
-                    // Relative mode cuts path plus one separator. For example, path "C:/x" and
-                    // file "C:/x/a.txt" give "a.txt". This assumes path has no trailing separator.
-                    pathes.Add(PathHelper.NormalizePath(relative ? sp.Substring(path.Length + 1) : sp));
+                    // Relative mode cuts path and the separator after it. For example, path "C:/x"
+                    // or "C:/x/" and file "C:/x/a.txt" give "a.txt".
+                    pathes.Add(PathHelper.NormalizePath(relative ? sp.Substring(path.Length).TrimStart(AltDirectorySeparatorChar, DirectorySeparatorChar) : sp));
                 }
             }
             catch (Exception ex)

@@ -1,0 +1,32 @@
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Valmevia;
+using Xunit;
+
+/// <summary>Issue 21: the utility classes that no job reaches (PathHelper, Utilities, CSVReader, PoolManager), called as a caller would.</summary>
+public class UtilityTests
+{
+    /// <summary>A relative listing of a folder given with its trailing separator keeps whole names; CopyDirectory puts files and
+    /// subfolders inside the target; Copy without overwrite keeps an existing file; Delete without recursive keeps a full folder.</summary>
+    [Fact]
+    public void PathHelperFileOperationsKeepToTheirArguments()
+    {
+        string dir = Fresh.Start();
+        string src = Path.Combine(dir, "Saves"), tgt = Path.Combine(dir, "Copy");
+        Directory.CreateDirectory(Path.Combine(src, "sub"));
+        File.WriteAllText(Path.Combine(src, "a.txt"), "a");
+        File.WriteAllText(Path.Combine(src, "sub", "b.txt"), "b");
+        Assert.Equal(new[] { "a.txt", "sub/b.txt" }, PathHelper.GetFilesRelative(PathHelper.GetPathFromPersistentPath("Saves"), null).OrderBy(f => f));
+
+        PathHelper.CopyDirectory(src, tgt);
+        Assert.Equal("a", File.ReadAllText(Path.Combine(tgt, "a.txt")));
+        Assert.Equal("b", File.ReadAllText(Path.Combine(tgt, "sub", "b.txt")));
+
+        PathHelper.Copy(Path.Combine(src, "a.txt"), Path.Combine(tgt, "sub", "b.txt"), false);
+        Assert.Equal("b", File.ReadAllText(Path.Combine(tgt, "sub", "b.txt")));
+
+        Assert.Throws<IOException>(() => PathHelper.Delete(tgt, false));
+        Assert.True(File.Exists(Path.Combine(tgt, "sub", "b.txt")));
+    }
+}
