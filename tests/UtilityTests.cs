@@ -29,4 +29,11 @@ public class UtilityTests
         Assert.Throws<IOException>(() => PathHelper.Delete(tgt, false));
         Assert.True(File.Exists(Path.Combine(tgt, "sub", "b.txt")));
     }
+
+    [Fact]
+    public void RuntimeUniqueIdsNeverRepeat()
+    {
+        ulong[] ids = Enumerable.Range(0, 10000).Select(_ => Utilities.GenerateRuntimeUniqueID()).ToArray();
+        Assert.Equal(ids.Length, ids.Distinct().Count());
+    }
 }

@@ -20,17 +20,20 @@ namespace Valmevia
         /// 获取可读写的应用程序目录
         /// </summary>
         public static string UniqueApplicationPath { get { return BundleIdentifier; } }
+        private static long lastRuntimeUniqueID = long.MinValue;
         /// <summary>
         /// 生成运行时唯一ID
         /// </summary>
         /// <returns>The run time unique I.</returns>
         public static ulong GenerateRuntimeUniqueID()
         {
-            // Ticks are 100 ns units, so the result counts from 2000-01-01 local time. Two calls
-            // within the same clock tick return equal values, and a clock set before 2000 gives a
-            // negative value that wraps to a huge ulong.
+            // Ticks are 100 ns units, so the result counts from 2000-01-01 local time. An ID never
+            // comes out at or below the last one, so calls within the same clock tick or after the
+            // clock was set back still give new IDs. A clock set before 2000 gives a negative
+            // value that wraps to a huge ulong.
             System.DateTime incomeStandardTime = new System.DateTime(2000, 1, 1);
-            return (ulong)(System.DateTime.Now.Ticks - incomeStandardTime.Ticks);
+            lastRuntimeUniqueID = Math.Max(System.DateTime.Now.Ticks - incomeStandardTime.Ticks, lastRuntimeUniqueID + 1);
+            return (ulong)lastRuntimeUniqueID;
         }
         /// <summary>
         /// 摄像机射线投射
@@ -200,10 +203,10 @@ namespace Valmevia
             }
             else
             {
-                // A name that is not an integer sorts first. Two such names both return -1, so the
-                // order is not consistent and List.Sort may throw or give unstable results.
-                int leftVal; if (!int.TryParse(left.name, out leftVal)) return -1;
-                int rightVal; if (!int.TryParse(right.name, out rightVal)) return -1;
+                // A name that is not an integer sorts first; two such names compare equal.
+                int leftVal; bool leftInt = int.TryParse(left.name, out leftVal);
+                int rightVal; bool rightInt = int.TryParse(right.name, out rightVal);
+                if (!leftInt || !rightInt) return leftInt.CompareTo(rightInt);
 
                 //从小到大
                 return leftVal.CompareTo(rightVal);
