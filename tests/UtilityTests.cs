@@ -36,4 +36,14 @@ public class UtilityTests
         ulong[] ids = Enumerable.Range(0, 10000).Select(_ => Utilities.GenerateRuntimeUniqueID()).ToArray();
         Assert.Equal(ids.Length, ids.Distinct().Count());
     }
+
+    /// <summary>Three key columns are more than the reader keys by; the table is read without a key and keeps every row.</summary>
+    [Fact]
+    public void ACsvTableWithThreeKeyColumnsKeepsEveryRow()
+    {
+        CSVReader reader = CSVReader.ReadContent(string.Join(PathHelper.NewLine,
+            "Chapter,Maze,Step,Text", "int,int,int,string", "primary,primary,primary,", "1,1,1,a", "1,1,2,b"), "Steps");
+        Assert.Equal(2, reader.Count);
+        Assert.Equal("b", reader.GetValueByField<string>("Text", reader.GetRowByField("Step", 2)));
+    }
 }

@@ -11,7 +11,7 @@ namespace Valmevia
     /// <summary>
     /// Table loaded from a comma-separated text: line 0 holds field names, line 1 field type names,
     /// line 2 primary-key flags, and every later line is one record. Rows live in a list when no
-    /// key is flagged, otherwise in a dictionary keyed by the key value(s).
+    /// key (or more than two) is flagged, otherwise in a dictionary keyed by the key value(s).
     /// </summary>
     public class CSVReader
     {
@@ -37,8 +37,8 @@ namespace Valmevia
         /// </summary>
         private readonly Dictionary<object, object[]> dsWithPrimaryKey;
         /// <summary>
-        /// Used only when no key column is flagged; exactly one of the two stores is non-null after
-        /// construction.
+        /// Used only when no key column (or more than two) is flagged; exactly one of the two
+        /// stores is non-null after construction.
         /// </summary>
         private readonly List<object[]> dsNoPrimaryKey;
         #endregion
@@ -73,19 +73,18 @@ namespace Valmevia
                         indexes.Add(i);
                 }
 
-                // Three or more flagged columns are only logged, and construction carries on with
-                // that count.
+                // Three or more flagged columns are logged, and the table is then read as one
+                // without a key, so every row is kept in the list.
                 if (indexes.Count > 2)
                 {
                     Debuger.LogErrorFormat("[CSVReader]More than 2 primary key is not support. Count {0})", indexes.Count);
                 }
-                if (indexes.Count > 0)
+                else if (indexes.Count > 0)
                     primaryKeyIndexes = indexes.ToArray();
             }
 
             // The enum is cast straight from the number of key columns, so 0, 1 and 2 map to no,
-            // single and double key. With 3 or more flags no case matches, both stores stay null,
-            // and later calls on the table throw.
+            // single and double key.
             primaryType = (PrimaryKeyType)(primaryKeyIndexes == null ? 0 : primaryKeyIndexes.Length);
             switch (primaryType)
             {
@@ -687,9 +686,8 @@ namespace Valmevia
         #region Private Methods
         private void WriteContent(StringBuilder builder)
         {
-            // Only key tables are written; on a keyless table this store is null and Write returns
-            // false.
-            Dictionary<object, object[]>.ValueCollection valueCollection = dsWithPrimaryKey.Values;
+            // A keyless table writes its list in row order, a key table its dictionary's rows.
+            IEnumerable<object[]> valueCollection = dsNoPrimaryKey ?? (IEnumerable<object[]>)dsWithPrimaryKey.Values;
             foreach (object[] fields in valueCollection)
             {
                 int fieldCount = fieldNames.Length;
