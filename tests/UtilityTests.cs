@@ -46,4 +46,16 @@ public class UtilityTests
         Assert.Equal(2, reader.Count);
         Assert.Equal("b", reader.GetValueByField<string>("Text", reader.GetRowByField("Step", 2)));
     }
+
+    [Fact]
+    public void ANameReleasedFromAPoolTakesANewObject()
+    {
+        Fresh.Start();
+        SpawnPool pool = MonoSingleton<PoolManager>.Instance.GetPool("Effects");
+        pool.AddGo("Smoke", new GameObject("Smoke"));
+        pool.ReleaseGo("Smoke");
+        GameObject next = new GameObject("Smoke");
+        pool.AddGo("Smoke", next);
+        Assert.Same(next, pool.pools["Smoke"]);
+    }
 }

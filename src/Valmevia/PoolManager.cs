@@ -76,7 +76,8 @@ namespace Valmevia
         }
 
         /// <summary>
-        /// The object is destroyed after time seconds, but its entry stays in pools.
+        /// The object is destroyed after time seconds and its entry leaves pools at once, so the
+        /// name can take a new object.
         /// </summary>
         public void ReleaseGo(string name, float time = 0f)
         {
@@ -84,6 +85,7 @@ namespace Valmevia
             if (pools.TryGetValue(name, out go))
             {
                 Destroy(go, time);
+                pools.Remove(name);
                 return;
             }
         }
