@@ -42,8 +42,7 @@ namespace Valmevia
 
 
         /// <summary>
-        /// Wires the click handlers and shows only page 0; the inited flag is never set, so calling
-        /// this again adds the handlers again.
+        /// Wires the click handlers and shows only page 0, once; later calls keep the current tab.
         /// </summary>
         public void Init() {
             if (inited)
@@ -59,6 +58,7 @@ namespace Valmevia
 
 			}
             CurTabIndex = 0;
+            inited = true;
 		}
 
         private void SwitchTo(TabPage tabPage)

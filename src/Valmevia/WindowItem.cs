@@ -14,9 +14,8 @@ namespace Valmevia
 
         protected Image CdMaskImage
         {
-            // The mask is looked up once and cached; a missing "CDMask" child makes Find return
-            // null, and calling GetComponent on it throws.
-            get { return cdMaskImage ?? (cdMaskImage = transform.Find("CDMask").GetComponent<Image>()); }
+            // The mask is looked up once and cached; a missing "CDMask" child gives null.
+            get { return cdMaskImage ?? (cdMaskImage = transform.Find("CDMask")?.GetComponent<Image>()); }
         }
 
         public void Init()

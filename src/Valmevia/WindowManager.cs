@@ -128,8 +128,7 @@ namespace Valmevia
             // The prefab is located by the enum name, so a WindowID value must match its prefab
             // file name under kWindowPath.
             var go = Instantiate(Singleton<ResourcesManager>.Instance.GetResource<GameObject>(windowID.ToString(), kWindowPath));
-            // With no UI root the new instance is neither parented nor tracked, and the caller
-            // gets null.
+            // With no UI root the new instance is destroyed again, and the caller gets null.
             if (uiRoot != null)
             {
                 go.transform.SetParent(uiRoot.transform, false);
@@ -140,6 +139,7 @@ namespace Valmevia
                 return win;
             }
 
+            Destroy(go);
             return null;
         }
 
