@@ -64,8 +64,8 @@ namespace Valmevia
             result.Apply();
 
 
-            // The pivot is at the centre. A new texture and sprite are made on every assignment
-            // and the old ones are never released.
+            // The pivot is at the centre. A new texture and sprite are made on every assignment;
+            // Text destroys the previous ones.
             Sprite temp = Sprite.Create(result, new Rect(0, 0,result.width,result.height),Vector2.one*0.5f);
             temp.name = "temp";
             return temp;
@@ -75,6 +75,11 @@ namespace Valmevia
 
 		public string Text{
 			set{
+				if (image.sprite != null && image.sprite.name == "temp")
+				{
+					Destroy(image.sprite.texture);
+					Destroy(image.sprite);
+				}
 				image.sprite = GetSprite(value);
 			}
 		}
