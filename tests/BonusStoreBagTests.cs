@@ -54,7 +54,7 @@ public class BonusStoreBagTests
             {
                 "Attack" => new[] { before[0] - c.atkPrice, before[1] + c.atkValue, before[2], before[3], before[4] },
                 "Hp" => new[] { before[0] - c.hpPrice, before[1], before[2] + c.hpValue, before[3], before[4] },
-                "Recover" => new[] { before[0] - c.recoverPrice, before[1], before[2], Math.Min(before[2], before[3] + (int)(before[3] * c.recoverValue)), before[4] },
+                "Recover" => new[] { before[0] - c.recoverPrice, before[1], before[2], Math.Min(before[2], before[3] + (int)(before[2] * c.recoverValue)), before[4] },
                 "Equipment1" => new[] { before[0] - c.equipmentPrice1, before[1], before[2], before[3], before[4] + 1 },
                 _ => new[] { before[0] - c.equipmentPrice2, before[1], before[2], before[3], before[4] + 1 },
             };
@@ -163,8 +163,8 @@ public class BonusStoreBagTests
     }
 
     /// <summary>Store visits one after another (lead D7): each slot holds one offer whose Buy works again, one click is
-    /// one purchase of that offer, the two equipment grades give distinct items of their qualities, and leaving by
-    /// Top/Box leaves no offers behind.</summary>
+    /// one purchase of that offer, the two equipment grades give distinct items of their qualities, Recover at low health
+    /// heals a share of the maximum, and leaving by Top/Box leaves no offers behind.</summary>
     [Fact]
     public void EachStoreVisitSellsItsOwnOffersOncePerClick()
     {
@@ -184,10 +184,11 @@ public class BonusStoreBagTests
             {
                 Assert.Equal(2, GameObject.Find("StoreWindow/Goods" + i).transform.childCount);
                 Assert.True(GameObject.Find("StoreWindow/Goods" + i + "/Buy").GetComponent<Button>().interactable);
-                int before = p.Diamond, count = Items().Count;
+                int before = p.Diamond, count = Items().Count, hp = p.CurrHP;
                 bool heals = offers[i] != "Recover" || p.CurrHP < p.Attribute.Hp;
                 Click("StoreWindow/Goods" + i + "/Buy");
                 Assert.Equal(before - (heals ? prices[offers[i]] : 0), p.Diamond);
+                if (offers[i] == "Recover") Assert.Equal(Math.Min(p.Attribute.Hp, hp + (int)(p.Attribute.Hp * c.recoverValue)), p.CurrHP);
                 Assert.Equal(count + (offers[i].StartsWith("Equipment") ? 1 : 0), Items().Count);
             }
             var bought = Items().Skip(Items().Count - offers.Count(o => o.StartsWith("Equipment"))).Select(e => e.row.quality).ToList();
@@ -200,7 +201,7 @@ public class BonusStoreBagTests
                 Click(Roll() ? "BonusWindow/Success/Get" : "BonusWindow/OneMore/Exit");
             }
             Assert.NotNull(GameObject.Find("MainWindow"));
-            p.CurrHP = p.Attribute.Hp / 2;
+            p.CurrHP = 10;                  // low health: Recover heals a share of the maximum
         }
     }
 

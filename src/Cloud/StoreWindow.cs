@@ -325,9 +325,9 @@ namespace Cloud
             int value = Convert.ToInt32(tempS);            
             if (player.CurrHP < player.Attribute.Hp)
             {
-                // Heals by a share of current health, not of maximum: with 40 HP and recoverValue
-                // 0.5 this adds 20, and with 0 HP it adds nothing.
-                player.CurrHP += (int)(player.CurrHP * MonoSingleton<ConfigInterface>.Instance.recoverValue);
+                // Heals by a share of maximum health: with 150 max HP and recoverValue 0.5 this
+                // adds 75.
+                player.CurrHP += (int)(player.Attribute.Hp * MonoSingleton<ConfigInterface>.Instance.recoverValue);
             }
             // Clamps the result so healing never goes past maximum health.
             if(player.CurrHP>player.Attribute.Hp)
