@@ -166,6 +166,8 @@ public class FightTests
         events.LastLoseEvent += () => fired.Add("lose");
         // An "at least 6" passive on 6-face dice (no table row uses DiceMinimum; lead D9: it reads the die just rolled).
         events.SixDiceEvent += new PassiveSkillExecute(6, 7).DiceMinimum;
+        // A skill damage boost of 50% on same faces (effect 9).
+        events.SameDiceEvent += new PassiveSkillExecute(50, 9).IncreaseSkillDamage;
 
         Round(null, 6, 10, null, () =>
         {
@@ -174,6 +176,7 @@ public class FightTests
             Assert.Equal(105, p.CurrHP);     // the start weapon: a 6-face die heals 20% of atk
         });
         Round(null, 20, 20, true, null);
+        Assert.Equal(1.5f, p.skillBoost);
         p.CurrHP = 75;                       // half HP before the next round starts
         Round(null, 10, 6, false, null);
         Assert.Equal(new[] { "6", "10", "tie", "20", "20", "same", "win", "half", "10", "6", "lose" }, fired);

@@ -168,14 +168,14 @@ namespace Cloud
         public void IncreaseSkillDamage()
         {
             Valmevia.CharacterPlayer player = Valmevia.MonoSingleton<Valmevia.EntityManager>.Instance.FindEntity(1) as Valmevia.CharacterPlayer;
-            // The divide is integer, so any value below 100 adds 0, and 150 adds 1.
-            player.skillBoost += value / 100;
+            // value is a percentage: 50 adds 0.5, and 150 adds 1.5.
+            player.skillBoost += value / 100f;
         }
         public void RestoreSkillDamage()
         {
             Valmevia.CharacterPlayer player = Valmevia.MonoSingleton<Valmevia.EntityManager>.Instance.FindEntity(1) as Valmevia.CharacterPlayer;
             // Must mirror IncreaseSkillDamage exactly so the boost nets to zero after restore.
-            player.skillBoost -= value / 100;
+            player.skillBoost -= value / 100f;
         }
     }
 
