@@ -182,6 +182,21 @@ public class FightTests
         Assert.Equal(new[] { "6", "10", "tie", "20", "20", "same", "win", "half", "10", "6", "lose" }, fired);
     }
 
+    /// <summary>A camera shake started while another still runs ends with the camera where it rested.</summary>
+    [Fact]
+    public void AShakeDuringAShakeLeavesTheCameraWhereItRested()
+    {
+        Boot();
+        Fight("0_1");
+        EngineRuntime.Run(1);
+        Vector3 rest = Camera.main.transform.localPosition;
+        CameraShock.Instance.shock();
+        EngineRuntime.Step();
+        CameraShock.Instance.shock();
+        EngineRuntime.Run(0.5f);
+        Assert.Equal(rest, Camera.main.transform.localPosition);
+    }
+
     /// <summary>Lead D4: a skill is undone once, not again in a later round or fight.</summary>
     [Fact]
     public void ATieHurtsNobodyUndoesTheRoundsSkillsAndRollsAgain()

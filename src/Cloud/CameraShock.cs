@@ -15,16 +15,17 @@ namespace Cloud
 
 
         /// <summary>
-        /// Restarts the shake timer; the start position is stored so Update can return the camera
-        /// there when it ends.
+        /// Restarts the shake timer; the start position is stored only when no shake is running, so
+        /// Update can return the camera to its rest position when it ends.
         /// </summary>
         public void shock()
         {
             camera = Camera.main;
            
             time = Time.time;
+            if (!isShocking)
+                initPosition = camera.transform.localPosition;
             isShocking = true;
-            initPosition = camera.transform.localPosition;
         }
 
 
