@@ -205,6 +205,25 @@ public class BonusStoreBagTests
         }
     }
 
+    /// <summary>The camera's controller is optional (MainScene and EquipmentWindow look for it first): without it the store,
+    /// the bonus game and the main window still open, sell, update and give the maze its taps back.</summary>
+    [Fact]
+    public void WithoutACameraControllerTheStoreBonusAndMainWindowsStillWork()
+    {
+        Boot("diamond=1000", "currHp=100");
+        UnityEngine.Object.DestroyImmediate(GameObject.Find("Camera").GetComponent<CameraController>());
+        CharacterPlayer p = Player();
+        Tap("2_1");
+        Assert.Equal(3, Offers().Count);
+        Click("StoreWindow/Goods0/Buy");
+        Click("StoreWindow/Exit");
+        Assert.Equal(p.Diamond.ToString(), GameObject.Find("MainWindow/Top/gemstone/Number").GetComponent<Text>().text);
+        Click("MainWindow/Top/Box");
+        Click(Roll() ? "BonusWindow/Success/Get" : "BonusWindow/OneMore/Exit");
+        Assert.NotNull(GameObject.Find("MainWindow"));
+        Assert.True(GameObject.Find("GameApp").GetComponent<Click>().enabled);
+    }
+
     /// <summary>A slot's bag lists only that part, newest first, under its one worn piece; dragging the list a row down
     /// centres the next row, which equips; a swap puts the worn piece where the new one was and HP follows a head;
     /// a new opening starts at the top; selling one of two identical pieces removes one entry.</summary>

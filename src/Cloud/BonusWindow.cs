@@ -136,7 +136,8 @@ namespace Cloud
                 SoundManager.Instance.StopAudio(MainManager.Instance.MazeAttribute.bgm);
                 EventTriggerListener.Get(this._get).onClick = new EventTriggerListener.VoidDelegate(this.OnClickGet);
                 EventTriggerListener.Get(this.exit).onClick = new EventTriggerListener.VoidDelegate(this.OnClickExit);
-                GameObject.Find("Camera").GetComponent<CameraController>().enabled = false;
+                if (GameObject.Find("Camera").GetComponent<CameraController>())
+                    GameObject.Find("Camera").GetComponent<CameraController>().enabled = false;
             }
             SoundManager.Instance.PlayAudioLoop("BGM/Field2");
             // Scene clicks are turned off while the window is open; every way out of the window
@@ -278,7 +279,8 @@ namespace Cloud
             // The chosen item is granted by its index and level, and only when Get is pressed;
             // leaving grants nothing.
             this.player.AddEquipment(this.getEquipment.Equipment.index.ToString(), this.getEquipment.Equipment.level.ToString());
-            GameObject.Find("Camera").GetComponent<CameraController>().enabled = true;
+            if (GameObject.Find("Camera").GetComponent<CameraController>())
+                GameObject.Find("Camera").GetComponent<CameraController>().enabled = true;
             GameObject.Find("GameApp").GetComponent<Click>().enabled = true;
             WindowManager.Instance.CloseWindow(WindowID.BonusWindow, false);
             WindowManager.Instance.OpenWindow(WindowID.MainWindow, new object[0]);
@@ -430,7 +432,8 @@ namespace Cloud
         private void OnClickExit(GameObject go)
         {
             SoundManager.Instance.PlayAudio("SE/button_back");
-            GameObject.Find("Camera").GetComponent<CameraController>().enabled = true;
+            if (GameObject.Find("Camera").GetComponent<CameraController>())
+                GameObject.Find("Camera").GetComponent<CameraController>().enabled = true;
             GameObject.Find("GameApp").GetComponent<Click>().enabled = true;
             WindowManager.Instance.CloseWindow(WindowID.BonusWindow, false);
             WindowManager.Instance.OpenWindow(WindowID.MainWindow, new object[0]);

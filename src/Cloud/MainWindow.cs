@@ -64,7 +64,8 @@ namespace Cloud
             MonoSingleton<MainManager>.Instance.PlayBGM();
 
             GameObject.Find("GameApp").GetComponent<Click>().enabled = true;
-            GameObject.Find("Camera").GetComponent<CameraController>().enabled = true;
+            if (GameObject.Find("Camera").GetComponent<CameraController>())
+                GameObject.Find("Camera").GetComponent<CameraController>().enabled = true;
             UpdateMazeID();
             UpdatePlane();
             StartCoroutine(DisperseSomke());

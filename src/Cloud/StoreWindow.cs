@@ -56,7 +56,8 @@ namespace Cloud
 
             // Camera and scene clicks are switched off while the shop is open; OpenMainWindow is
             // the only path shown that switches them back on.
-            GameObject.Find("Camera").GetComponent<CameraController>().enabled = false;
+            if (GameObject.Find("Camera").GetComponent<CameraController>())
+                GameObject.Find("Camera").GetComponent<CameraController>().enabled = false;
             GameObject.Find("GameApp").GetComponent<Click>().enabled = false;
             UpdateGoodses();
             UpdatePlane();
@@ -359,7 +360,8 @@ namespace Cloud
             {
                 GameObject.Destroy(equipment.Item);
             }
-            GameObject.Find("Camera").GetComponent<CameraController>().enabled = true;
+            if (GameObject.Find("Camera").GetComponent<CameraController>())
+                GameObject.Find("Camera").GetComponent<CameraController>().enabled = true;
             GameObject.Find("GameApp").GetComponent<Click>().enabled = true;
             MonoSingleton<WindowManager>.Instance.CloseWindow(WindowID.StoreWindow);
             MonoSingleton<WindowManager>.Instance.OpenWindow(WindowID.MainWindow);
