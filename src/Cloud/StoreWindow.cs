@@ -344,6 +344,10 @@ namespace Cloud
             {
                 GameObject.Destroy(goodses[i]);
             }
+            if(equipment!=null)
+            {
+                GameObject.Destroy(equipment.Item);
+            }
             MonoSingleton<WindowManager>.Instance.CloseWindow(WindowID.StoreWindow);
             MonoSingleton<WindowManager>.Instance.OpenWindow(WindowID.BonusWindow);
         }
