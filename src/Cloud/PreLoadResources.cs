@@ -39,8 +39,9 @@ namespace Cloud
                 //是文件 
                 if (file != null)
                 {
-                    // Passes the full disk path, file extension included, as the resource name.
-                    Resources.Load(file.FullName, typeof(GameObject));
+                    // Resources.Load takes the path under Assets/Resources without its extension.
+                    string path = file.FullName.Substring(new System.IO.DirectoryInfo(fullPath).FullName.Length + 1);
+                    Resources.Load(System.IO.Path.ChangeExtension(path, null).Replace('\\', '/'), typeof(GameObject));
                 }
                 else
                 {
