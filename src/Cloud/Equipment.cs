@@ -77,13 +77,11 @@ namespace Cloud
                 passiveSkill.Add(pe);
                 if (setType != 0)
                 {
-                    passive = System.Convert.ToInt32(ea.setSkill1);
-                    ps = OpenDatabase.PassiveSkillData[passive - 1];
+                    ps = OpenDatabase.PassiveSkillData[System.Convert.ToInt32(ea.setSkill1) - 1];
                     passiveSkillStruct.Add(ps);
                     pe = new PassiveSkillExecute(System.Convert.ToInt32(ps.value), System.Convert.ToInt32(ps.effect));
                     passiveSkill.Add(pe);
-                    passive = System.Convert.ToInt32(ea.setSkill2);
-                    ps = OpenDatabase.PassiveSkillData[passive - 1];
+                    ps = OpenDatabase.PassiveSkillData[System.Convert.ToInt32(ea.setSkill2) - 1];
                     passiveSkillStruct.Add(ps);
                     pe = new PassiveSkillExecute(System.Convert.ToInt32(ps.value), System.Convert.ToInt32(ps.effect));
                     passiveSkill.Add(pe);
@@ -140,13 +138,11 @@ namespace Cloud
                 passiveSkill.Add(pe);
                 if (setType != 0)
                 {
-                    passive = System.Convert.ToInt32(ea.setSkill1);
-                    ps = OpenDatabase.PassiveSkillData[passive - 1];
+                    ps = OpenDatabase.PassiveSkillData[System.Convert.ToInt32(ea.setSkill1) - 1];
                     passiveSkillStruct.Add(ps);
                     pe = new PassiveSkillExecute(System.Convert.ToInt32(ps.value), System.Convert.ToInt32(ps.effect));
                     passiveSkill.Add(pe);
-                    passive = System.Convert.ToInt32(ea.setSkill2);
-                    ps = OpenDatabase.PassiveSkillData[passive - 1];
+                    ps = OpenDatabase.PassiveSkillData[System.Convert.ToInt32(ea.setSkill2) - 1];
                     passiveSkillStruct.Add(ps);
                     pe = new PassiveSkillExecute(System.Convert.ToInt32(ps.value), System.Convert.ToInt32(ps.effect));
                     passiveSkill.Add(pe);
