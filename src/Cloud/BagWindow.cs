@@ -429,6 +429,10 @@ namespace Cloud
             // removed; -1 when absent makes Remove throw.
             player.items = player.items.Remove(player.items.IndexOf(index), 9);
             bagItems.Remove(bagItem);
+            // The rows below move up one place and the panel shrinks by one row, as AddEquipment grows it.
+            if (ItemsCount() > 0)
+                bag.offsetMin = new Vector2(bag.offsetMin.x, bag.offsetMin.y + 110);
+            UpdateItemPosition();
             GameObject.Destroy(bagItem.Item);
             player.Diamond += bagItem.Equipment.salePrice;
             UpdatePlane();
