@@ -56,7 +56,8 @@ namespace Cloud
 
             // Camera and scene clicks are switched off while the shop is open; OpenMainWindow is
             // the only path shown that switches them back on.
-            GameObject.Find("Camera").GetComponent<CameraController>().enabled = false;
+            if (GameObject.Find("Camera").GetComponent<CameraController>())
+                GameObject.Find("Camera").GetComponent<CameraController>().enabled = false;
             GameObject.Find("GameApp").GetComponent<Click>().enabled = false;
             UpdateGoodses();
             UpdatePlane();
@@ -325,9 +326,9 @@ namespace Cloud
             int value = Convert.ToInt32(tempS);            
             if (player.CurrHP < player.Attribute.Hp)
             {
-                // Heals by a share of current health, not of maximum: with 40 HP and recoverValue
-                // 0.5 this adds 20, and with 0 HP it adds nothing.
-                player.CurrHP += (int)(player.CurrHP * MonoSingleton<ConfigInterface>.Instance.recoverValue);
+                // Heals by a share of maximum health: with 150 max HP and recoverValue 0.5 this
+                // adds 75.
+                player.CurrHP += (int)(player.Attribute.Hp * MonoSingleton<ConfigInterface>.Instance.recoverValue);
             }
             // Clamps the result so healing never goes past maximum health.
             if(player.CurrHP>player.Attribute.Hp)
@@ -342,6 +343,10 @@ namespace Cloud
             for (int i = 0; i < 3; i++)
             {
                 GameObject.Destroy(goodses[i]);
+            }
+            if(equipment!=null)
+            {
+                GameObject.Destroy(equipment.Item);
             }
             MonoSingleton<WindowManager>.Instance.CloseWindow(WindowID.StoreWindow);
             MonoSingleton<WindowManager>.Instance.OpenWindow(WindowID.BonusWindow);
@@ -359,7 +364,8 @@ namespace Cloud
             {
                 GameObject.Destroy(equipment.Item);
             }
-            GameObject.Find("Camera").GetComponent<CameraController>().enabled = true;
+            if (GameObject.Find("Camera").GetComponent<CameraController>())
+                GameObject.Find("Camera").GetComponent<CameraController>().enabled = true;
             GameObject.Find("GameApp").GetComponent<Click>().enabled = true;
             MonoSingleton<WindowManager>.Instance.CloseWindow(WindowID.StoreWindow);
             MonoSingleton<WindowManager>.Instance.OpenWindow(WindowID.MainWindow);
