@@ -8,6 +8,7 @@ using System.Linq;
 using Valmevia;
 using UnityEngine;
 using System;
+using System.Security.Cryptography;
 
 public class HotUpdate : MonoBehaviour
 {
@@ -89,6 +90,14 @@ public class HotUpdate : MonoBehaviour
 	    StartCoroutine(DownLoad(SERVER_CONFIG_URL + file, (www) =>
         {
             progress++;
+            //下载失败或与version中的md5不符：不替换本地文件，也不记录服务端版本，下次启动重新下载
+            if (!string.IsNullOrEmpty(www.error) || !BitConverter.ToString(MD5.Create().ComputeHash(www.bytes)).Replace("-", "").ToLower().Equals(serverConfVersion[file]))
+            {
+                Debug.LogError("资源下载失败或校验不符：" + file);
+                serverConfVersion.Remove(file);
+                StartDownLoad();
+                return;
+            }
             ReplaceLocalFile(file, www.bytes);
             //在这里加载assetBundle
             StartCoroutine(LoadingAssetBundle.LoadAssetBundle(file));

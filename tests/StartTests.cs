@@ -41,6 +41,39 @@ public class StartTests
     }
 
     [Fact]
+    public void HotUpdateKeepsTheOldFileAndVersionWhenADownloadFailsOrDoesNotMatchItsListedMd5()
+    {
+        string dir = Fresh.Start();
+        Fresh.SeedAsHotUpdated(dir);
+        string bundles = Path.Combine(Fresh.Assets, "Bundles");
+        string[] served = File.ReadAllLines(Path.Combine(bundles, "Version.txt")).Where(l => l.Trim().Length > 0).ToArray();
+        string[] changed = { "/Monster.assetbundle", "/DropConfig.assetbundle" };
+        // The local copies are of an older version; the server's Monster bundle arrives altered, its DropConfig is missing.
+        File.WriteAllLines(Path.Combine(dir, "Version.txt"), served.Select(l => changed.Contains(l.Split(',')[0]) ? l.Split(',')[0] + ",0" : l));
+        string root = Path.Combine(Path.GetTempPath(), "dice-server-" + Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(root);
+        foreach (string f in Directory.GetFiles(bundles)) File.Copy(f, Path.Combine(root, Path.GetFileName(f)));
+        File.AppendAllText(root + changed[0], "6|102|x|M02|1.0|2|1.2|0|5,6,7,1|0|0\r\n");
+        File.Delete(root + changed[1]);
+        byte[] csv = File.ReadAllBytes(Path.Combine(dir, "Monster.csv"));
+        try
+        {
+            using (LocalServer server = new LocalServer(root))
+            {
+                Environment.SetEnvironmentVariable("DICE_SERVER_URL", server.Url);
+                SceneManager.LoadScene("Update");
+                Assert.True(Fresh.RunUntil(() => SceneManager.GetActiveScene().name == "GameApp"), "GameApp scene not reached");
+            }
+        }
+        finally { Directory.Delete(root, true); }
+        foreach (string file in changed) Assert.Equal(File.ReadAllBytes(bundles + file), File.ReadAllBytes(dir + file));
+        Assert.Equal(csv, File.ReadAllBytes(Path.Combine(dir, "Monster.csv")));
+        // Not recorded as current, so the next start fetches both again.
+        Assert.Equal(served.Where(l => !changed.Contains(l.Split(',')[0])).Select(l => l.Trim()).OrderBy(l => l),
+            File.ReadAllLines(Path.Combine(dir, "Version.txt")).Where(l => l.Length > 0).Select(l => l.Trim()).OrderBy(l => l));
+    }
+
+    [Fact]
     public void BootFromTheGameAppSceneOpensTheTitleWindow()
     {
         Fresh.SeedAsHotUpdated(Fresh.Start());
@@ -75,13 +108,17 @@ public class StartTests
     {
         readonly Process process;
         public readonly string Url;
+        static int port;    // one for the whole run: HotUpdate reads the address once
 
         public LocalServer(string root)
         {
-            TcpListener l = new TcpListener(IPAddress.Loopback, 0);
-            l.Start();
-            int port = ((IPEndPoint)l.LocalEndpoint).Port;
-            l.Stop();
+            if (port == 0)
+            {
+                TcpListener l = new TcpListener(IPAddress.Loopback, 0);
+                l.Start();
+                port = ((IPEndPoint)l.LocalEndpoint).Port;
+                l.Stop();
+            }
             Url = "http://127.0.0.1:" + port + "/";
             process = Process.Start(new ProcessStartInfo("python3", "-m http.server " + port + " --bind 127.0.0.1 --directory \"" + root + "\"")
                 { UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true });
