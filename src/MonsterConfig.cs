@@ -57,7 +57,7 @@ public class MonsterConfig
             if (ele.Name == attributeName)
             {
 
-                return float.Parse(ele.GetAttribute(value));
+                return float.Parse(ele.GetAttribute(value), System.Globalization.CultureInfo.InvariantCulture);
             }
         }
 
@@ -78,7 +78,7 @@ public class MonsterConfig
             XmlElement ele = (XmlElement)node;
             if (ele.Name == attributeName)
             {
-                return float.Parse(ele.GetAttribute("value"));
+                return float.Parse(ele.GetAttribute("value"), System.Globalization.CultureInfo.InvariantCulture);
             }
         }
 

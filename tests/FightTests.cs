@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -144,6 +145,21 @@ public class FightTests
         });
         Assert.Equal((atCompare[0] + monsterHit, atCompare[1] + playerHit), (m.CurrHP, p.CurrHP));
         Assert.Equal((25, 12, 1, 0), (p.Attribute.Atk, m.Attribute.Atk, p.crit, p.shield));
+    }
+
+    /// <summary>The decimals of the skill XML and the monster and equipment tables read the same on a device whose locale
+    /// writes a decimal comma.</summary>
+    [Fact]
+    public void DecimalsReadTheSameUnderACommaLocale()
+    {
+        CultureInfo culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+        try
+        {
+            EachSkillTakesEffectBeforeTheCompareAndIsUndoneAfterTheHit("Fire", -30, 0, true, -25, 0);
+            Assert.Equal((10, 20), (Player().Equipments[0].atk, Player().Equipments[1].hp));     // 1.0 × 10, 0.4 × 50
+        }
+        finally { CultureInfo.CurrentCulture = culture; }
     }
 
     [Fact]

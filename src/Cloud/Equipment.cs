@@ -102,8 +102,8 @@ namespace Cloud
             mouldHp = System.Convert.ToInt32(OpenDatabase.EquipmentMouldData[level - 1].hp);
             // Example: atkParament 1.5, mould atk 20, constArgument 3 gives (int)33.0 = 33; the
             // cast truncates toward zero. The same constant is added to HP.
-            atk = (int)(System.Convert.ToSingle(ea.atkParament) * mouldAtk + System.Convert.ToSingle(ea.constArgument));
-            hp = (int)(System.Convert.ToSingle(ea.hpParament) * mouldHp + System.Convert.ToSingle(ea.constArgument));
+            atk = (int)(System.Convert.ToSingle(ea.atkParament, System.Globalization.CultureInfo.InvariantCulture) * mouldAtk + System.Convert.ToSingle(ea.constArgument, System.Globalization.CultureInfo.InvariantCulture));
+            hp = (int)(System.Convert.ToSingle(ea.hpParament, System.Globalization.CultureInfo.InvariantCulture) * mouldHp + System.Convert.ToSingle(ea.constArgument, System.Globalization.CultureInfo.InvariantCulture));
         }
 
         /// <summary>
@@ -161,8 +161,8 @@ namespace Cloud
             setSkillDescreption2 = ea.setSkillDescreption2;
             mouldAtk = System.Convert.ToInt32(OpenDatabase.EquipmentMouldData[level - 1].atk);
             mouldHp = System.Convert.ToInt32(OpenDatabase.EquipmentMouldData[level - 1].hp);
-            atk = (int)(System.Convert.ToSingle(ea.atkParament) * mouldAtk + System.Convert.ToSingle(ea.constArgument));
-            hp = (int)(System.Convert.ToSingle(ea.hpParament) * mouldHp + System.Convert.ToSingle(ea.constArgument));
+            atk = (int)(System.Convert.ToSingle(ea.atkParament, System.Globalization.CultureInfo.InvariantCulture) * mouldAtk + System.Convert.ToSingle(ea.constArgument, System.Globalization.CultureInfo.InvariantCulture));
+            hp = (int)(System.Convert.ToSingle(ea.hpParament, System.Globalization.CultureInfo.InvariantCulture) * mouldHp + System.Convert.ToSingle(ea.constArgument, System.Globalization.CultureInfo.InvariantCulture));
         }
 
         /// <summary>

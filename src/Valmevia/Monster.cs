@@ -50,10 +50,10 @@ namespace Valmevia
 
             // Example: template atk 100, atkPara1 1.5, atkPara2 10 gives 160. CurrentLevel is
             // 1-based.
-            Attribute.Atk = (int)(Convert.ToInt32(OpenDatabase.MonsterMouldData[MonoSingleton<MainManager>.Instance.CurrentLevel - 1].atk) * Convert.ToSingle(monsterStruct.atkPara1)) + Convert.ToInt32(monsterStruct.atkPara2);
+            Attribute.Atk = (int)(Convert.ToInt32(OpenDatabase.MonsterMouldData[MonoSingleton<MainManager>.Instance.CurrentLevel - 1].atk) * Convert.ToSingle(monsterStruct.atkPara1, System.Globalization.CultureInfo.InvariantCulture)) + Convert.ToInt32(monsterStruct.atkPara2);
             Debug.Log(monsterStruct.id);
             Debug.Log(OpenDatabase.MonsterMouldData[MonoSingleton<MainManager>.Instance.CurrentLevel - 1].atk);
-            Attribute.Hp = (int)(Convert.ToInt32(OpenDatabase.MonsterMouldData[MonoSingleton<MainManager>.Instance.CurrentLevel - 1].hp) * Convert.ToSingle(monsterStruct.hpPara1)) + Convert.ToInt32(monsterStruct.hpPara2);
+            Attribute.Hp = (int)(Convert.ToInt32(OpenDatabase.MonsterMouldData[MonoSingleton<MainManager>.Instance.CurrentLevel - 1].hp) * Convert.ToSingle(monsterStruct.hpPara1, System.Globalization.CultureInfo.InvariantCulture)) + Convert.ToInt32(monsterStruct.hpPara2);
             Debug.Log(OpenDatabase.MonsterMouldData[MonoSingleton<MainManager>.Instance.CurrentLevel - 1].hp);
             CurrHP = Attribute.Hp;
             // Skills are set in the constructor, unlike the player, because they come from table

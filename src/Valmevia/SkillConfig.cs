@@ -77,9 +77,9 @@ namespace Valmevia
                 if (ele.Name == attributeName)
                 {
 
-                    // float.Parse uses the current culture, so decimals in the file must match its
-                    // separator. An empty attribute throws.
-                    return float.Parse(ele.GetAttribute(value));
+                    // Decimals in the file use a dot, whatever the device's locale. An empty
+                    // attribute throws.
+                    return float.Parse(ele.GetAttribute(value), System.Globalization.CultureInfo.InvariantCulture);
                 }
             }
 
@@ -99,7 +99,7 @@ namespace Valmevia
                 XmlElement ele = (XmlElement)node;
                 if (ele.Name == attributeName)
                 {
-                    return float.Parse(ele.GetAttribute("value"));
+                    return float.Parse(ele.GetAttribute("value"), System.Globalization.CultureInfo.InvariantCulture);
                 }
             }
 
