@@ -22,6 +22,7 @@ public class StartWindow : Window {
         if (MazeConfig.isLoading)
             return;
 
+        start.onClick.RemoveAllListeners();
         particleSystem.Stop();
         StartCoroutine(IStartGame());
     }
@@ -29,7 +30,6 @@ public class StartWindow : Window {
     IEnumerator IStartGame()
     {
         yield return new WaitForSeconds(0.5f);
-        start.onClick.RemoveAllListeners();
         MonoSingleton<LevelManager>.Instance.ChangeScene(SceneId.Main.ToString(), true, false);
     }
 }
