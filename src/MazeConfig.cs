@@ -39,21 +39,22 @@ public class MazeConfig
 		string text;
 		byte[] data = new byte[fs.Length];
 		fs.Read(data, 0, data.Length);
-		text = System.Text.Encoding.UTF8.GetString(data);
+		text = System.Text.Encoding.UTF8.GetString(data).TrimStart('\uFEFF');
 		return (text);
 	}
 
 	public static  void LoadXml()
 	{
 		FileStream fs = new FileStream (path,FileMode.Open);
+		string text = ReadFile(fs);
+		fs.Close ();
 		xmlDocument = new XmlDocument ();
 		// With no resolver, external DTDs and entities are never fetched while parsing.
 		xmlDocument.XmlResolver = null;
-		xmlDocument.LoadXml(ReadFile(fs));
+		xmlDocument.LoadXml(text);
 		// isLoading is only cleared here. If the file fails to open or parse, it keeps its
 		// previous value.
 		isLoading = false;
-		fs.Close ();
 	}
 
 

@@ -40,7 +40,7 @@ namespace Valmevia
             byte[] data = new byte[fs.Length];
             fs.Read(data, 0, data.Length);
 
-            text = System.Text.Encoding.UTF8.GetString(data);
+            text = System.Text.Encoding.UTF8.GetString(data).TrimStart('\uFEFF');
             Debug.Log(text);
 
             return (text);
@@ -52,10 +52,11 @@ namespace Valmevia
         public static void LoadXml()
         {
             FileStream fs = new FileStream(path, FileMode.Open);
+            string text = ReadFile(fs);
+            fs.Close();
             xml = new XmlDocument();
             xml.XmlResolver = null;
-            xml.LoadXml(ReadFile(fs));
-            fs.Close();
+            xml.LoadXml(text);
         }
 
         /// <summary>
