@@ -38,6 +38,12 @@ public class LoadingAssetBundle{
         // becomes "Monster".
         fileName = fileName.Substring(1, fileName.LastIndexOf('.') - 1);
 
+        // The CSV is written in code page 936 because OpenDatabase.ReadFile decodes with that same
+        // code page. The text is read before the file is opened, so a missing asset leaves the old
+        // CSV as it was.
+        byte[] data = System.Text.Encoding.GetEncoding(936).GetBytes(bundle.LoadAsset<TextAsset>(fileName + ".csv").text);
+        bundle.Unload(false);
+
         // FileMode.Create truncates any existing CSV, so the new text fully replaces the old one.
         FileStream fs = new FileStream(persistentPath + "/" + fileName + ".csv", FileMode.Create);
         if (!File.Exists(persistentPath + "/" + fileName + ".csv"))
@@ -45,9 +51,6 @@ public class LoadingAssetBundle{
             Debug.Log("创建本地资源文件失败！！！");
         }
 
-        // The CSV is written in code page 936 because OpenDatabase.ReadFile decodes with that same
-        // code page.
-        byte[] data = System.Text.Encoding.GetEncoding(936).GetBytes(bundle.LoadAsset<TextAsset>(fileName + ".csv").text);
         fs.Write(data, 0, data.Length);
         fs.Flush();
         fs.Close();

@@ -274,6 +274,8 @@ namespace UnityEngine
             if (!string.Equals(Path.GetFileNameWithoutExtension(name), this.name, StringComparison.OrdinalIgnoreCase)) return null;
             return new TextAsset(data) { name = Path.GetFileName(name) } as T;
         }
+
+        public void Unload(bool unloadAllLoadedObjects) { }
     }
 
     // The request runs on a task at once; isDone turns true from the next frame on once it has finished, and a
