@@ -40,7 +40,7 @@ namespace Valmevia
             byte[] data = new byte[fs.Length];
             fs.Read(data, 0, data.Length);
 
-            text = System.Text.Encoding.UTF8.GetString(data);
+            text = System.Text.Encoding.UTF8.GetString(data).TrimStart('\uFEFF');
             Debug.Log(text);
 
             return (text);
@@ -52,10 +52,11 @@ namespace Valmevia
         public static void LoadXml()
         {
             FileStream fs = new FileStream(path, FileMode.Open);
+            string text = ReadFile(fs);
+            fs.Close();
             xml = new XmlDocument();
             xml.XmlResolver = null;
-            xml.LoadXml(ReadFile(fs));
-            fs.Close();
+            xml.LoadXml(text);
         }
 
         /// <summary>
@@ -77,9 +78,9 @@ namespace Valmevia
                 if (ele.Name == attributeName)
                 {
 
-                    // float.Parse uses the current culture, so decimals in the file must match its
-                    // separator. An empty attribute throws.
-                    return float.Parse(ele.GetAttribute(value));
+                    // Decimals in the file use a dot, whatever the device's locale. An empty
+                    // attribute throws.
+                    return float.Parse(ele.GetAttribute(value), System.Globalization.CultureInfo.InvariantCulture);
                 }
             }
 
@@ -99,7 +100,7 @@ namespace Valmevia
                 XmlElement ele = (XmlElement)node;
                 if (ele.Name == attributeName)
                 {
-                    return float.Parse(ele.GetAttribute("value"));
+                    return float.Parse(ele.GetAttribute("value"), System.Globalization.CultureInfo.InvariantCulture);
                 }
             }
 
