@@ -42,6 +42,8 @@ namespace Valmevia
             CdMaskImage.gameObject.SetActive(true);
             CdMaskImage.fillAmount = 1f;
 
+            // A cooldown still running is killed first, so its OnCoolingDown doesn't end this one.
+            CdMaskImage.DOKill();
             CdMaskImage.DOFillAmount(0f, value).OnComplete(OnCoolingDown);
         }
         public virtual void OnCoolingDown()

@@ -74,6 +74,12 @@ namespace DG.Tweening
 
         internal void CompleteNow() { if (!done) Goto(duration); }
         void Kill() { done = true; active.Remove(this); }
+        internal static int KillAll(UnityEngine.Object target)
+        {
+            Tween[] killed = active.FindAll(t => !t.done && ReferenceEquals(t.target, target)).ToArray();
+            foreach (Tween t in killed) t.Kill();
+            return killed.Length;
+        }
     }
 
     public class Tweener : Tween
@@ -103,6 +109,8 @@ namespace DG.Tweening
 
     public static class ShortcutExtensions
     {
+        // Kills the target's running tweens without their callbacks.
+        public static int DOKill(this Component target) => Tween.KillAll(target);
         public static Tweener DOLocalMoveX(this Transform target, float endValue, float duration, bool snapping = false) =>
             Tweener.To(target, duration, () => target.localPosition.x, x =>
             {
