@@ -26,7 +26,7 @@ namespace Valmevia
                 MonoSingleton<SoundManager>.Instance.PlayAudioLoop(MonoSingleton<MainManager>.Instance.MazeAttribute.BossBattleBgm);
 
             // 初始化player战斗数据
-            CharacterPlayer player = MonoSingleton<EntityManager>.Instance.FindEntity(1) as CharacterPlayer;
+            CharacterPlayer player = MonoSingleton<EntityManager>.Instance.FindEntity(EntityInterface.playerID) as CharacterPlayer;
             // Each fighter gets a fresh view and a full, unused dice set before the fight starts.
             if (player != null)
             {
@@ -81,7 +81,7 @@ namespace Valmevia
             // Progress is written to disk before the fighter views are released.
             PlayerPrefs.Save();
             // 场景销毁
-            CharacterPlayer player = MonoSingleton<EntityManager>.Instance.FindEntity(1) as CharacterPlayer;
+            CharacterPlayer player = MonoSingleton<EntityManager>.Instance.FindEntity(EntityInterface.playerID) as CharacterPlayer;
             if (player != null)
                 player.ReleaseView();
 
