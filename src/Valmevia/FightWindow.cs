@@ -744,7 +744,7 @@ namespace Valmevia
                 Debuger.Log("dice is null");
                 return;
             }
-            GameObject go = (GameObject)GameObject.Instantiate(diceGo);
+            GameObject go = GameObject.Instantiate(diceGo);
             DiceIcon diceIcon = go.AddComponent<DiceIcon>();
 
             go.SetActive(true);
