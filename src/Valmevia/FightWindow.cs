@@ -374,11 +374,11 @@ namespace Valmevia
         {
             var player = MonoSingleton<EntityManager>.Instance.FindEntity(EntityInterface.playerID) as CharacterPlayer;
 
-            float playerHp = player.Attribute.Hp;
+            float maxHp = player.Attribute.Hp;
             float shield = player.shield;
 
         
-            float value = (shield) / playerHp;
+            float value = (shield) / maxHp;
             // Order matters: the shield bar copies the health fill before that fill is reduced, so
             // the gap between them is the shield part.
             playerShield.value = this.playerHp.value;
@@ -387,10 +387,10 @@ namespace Valmevia
 
             var monster = MonoSingleton<EntityManager>.Instance.FindEntity(EntityManager.monsterID) as Monster;
 
-            playerHp = monster.Attribute.Hp;
+            maxHp = monster.Attribute.Hp;
             shield = monster.shield;
 
-            value = (shield) / playerHp;
+            value = (shield) / maxHp;
             monsterShield.value = this.monsterHp.value;
             this.monsterHp.value -= value;
         }
