@@ -289,7 +289,6 @@ namespace Valmevia
                 player.Onhurt(-(monster.Attribute.Atk * monster.crit));
                 player.PlayDiceEffect("mingzhong_sz_001");
                 player.Strike();
-                List<Dice> tempDices = monster.GetAllUseDice();
                 StartCoroutine(PostReflectEvent("CharacterPlayer", extraHurt, monster));
                 SkillRestore();
             }
@@ -299,7 +298,6 @@ namespace Valmevia
                 monster.Onhurt(-(player.Attribute.Atk * player.crit));
                 monster.PlayDiceEffect("mingzhong_sz_001");
                 monster.Strike();
-                List<Dice> tempDices = player.GetAllUseDice();
                 StartCoroutine(PostReflectEvent("Monster", extraHurt, player));
                 SkillRestore();
             }
