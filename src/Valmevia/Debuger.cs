@@ -102,8 +102,7 @@ namespace Valmevia
         {
             // If the placeholders outnumber args this throws FormatException, after the console
             // error has already printed.
-            string format = string.Format(message, args);
-            WriteLog(format);
+            WriteLog(string.Format(message, args));
         }
 
         static void WriteLog(object message)
