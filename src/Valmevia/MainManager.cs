@@ -1338,7 +1338,7 @@ namespace Valmevia
                         yield break;
                     case 1003:
                         MonoSingleton<SoundManager>.Instance.PlayAudio("SE/pickup");
-                        CharacterPlayer player = (CharacterPlayer)MonoSingleton<EntityManager>.Instance.FindEntity(1);
+                        CharacterPlayer player = (CharacterPlayer)MonoSingleton<EntityManager>.Instance.FindEntity(EntityInterface.playerID);
                         player.Diamond += UnityEngine.Random.Range(ConfigInterface.Instance.mainSceneDiamondMinValue, ConfigInterface.Instance.mainSceneDiamondMaxValue + 1);
                         mainWindow.UpdatePlane();
                         changeCompelete = true;

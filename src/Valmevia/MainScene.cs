@@ -67,7 +67,7 @@ namespace Valmevia
 
         private void SetPlayerCurHpForKillAppReBorn ()
         {
-            CharacterPlayer player = MonoSingleton<EntityManager>.Instance.FindEntity(1) as CharacterPlayer;
+            CharacterPlayer player = MonoSingleton<EntityManager>.Instance.FindEntity(EntityInterface.playerID) as CharacterPlayer;
             if (player != null && player.CurrHP <= 0)
             {
                 MonoSingleton<WindowManager>.Instance.CloseWindow(WindowID.MainWindow, false);
@@ -87,7 +87,7 @@ namespace Valmevia
             MonoSingleton<MainManager>.Instance.restart = true;
 
             //  修改玩家属性
-            CharacterPlayer player = MonoSingleton<EntityManager>.Instance.FindEntity(1) as CharacterPlayer;
+            CharacterPlayer player = MonoSingleton<EntityManager>.Instance.FindEntity(EntityInterface.playerID) as CharacterPlayer;
             player.DisarmAllEquipment();
             player.Attribute.Hp = Convert.ToInt32(OpenDatabase.RoleAttributeData.hp);
             player.Attribute.Atk = Convert.ToInt32(OpenDatabase.RoleAttributeData.atk);
