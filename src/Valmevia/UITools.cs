@@ -17,17 +17,17 @@ namespace Valmevia
             }
           
             Transform child = parent.GetChild(0);
-            int num = targetCount - parent.childCount;
+            int missingCount = targetCount - parent.childCount;
             // Example: 2 children and a target of 5 gives 3 clones.
-            if (num > 0)
+            if (missingCount > 0)
             {
-                for (int i = 0; i < num; i++)
+                for (int i = 0; i < missingCount; i++)
                 {
-                    Transform transform = UnityEngine.Object.Instantiate<Transform>(child, child.position, child.rotation);
+                    Transform clone = UnityEngine.Object.Instantiate<Transform>(child, child.position, child.rotation);
                     // SetParent keeps world placement, so the scale is reset to the template's
                     // own.
-                    transform.SetParent(parent);
-                    transform.localScale = child.localScale;
+                    clone.SetParent(parent);
+                    clone.localScale = child.localScale;
                 }
                 return;
             }
