@@ -35,8 +35,7 @@ namespace Valmevia
             // childCount at once.
             for (int j = parent.childCount - 1; j >= targetCount; j--)
             {
-                Transform child2 = parent.GetChild(j);
-                UnityEngine.Object.DestroyImmediate(child2.gameObject);
+                UnityEngine.Object.DestroyImmediate(parent.GetChild(j).gameObject);
             }
         }
         /// <summary>
@@ -44,24 +43,20 @@ namespace Valmevia
         /// </summary>
         public static T FindInParents<T>(GameObject go) where T : Component
         {
-            T result;
             if (go == null)
             {
-                result = (default(T));
-                return result;
+                return default(T);
             }
             T component = go.GetComponent<T>();
             if (component != null)
             {
-                result = component;
-                return result;
+                return component;
             }
             for (Transform transform = go.transform.parent; transform != null && component == null; transform = transform.parent)
             {
                 component = transform.gameObject.GetComponent<T>();
             }
-            result = component;
-            return result;
+            return component;
         }
         public static void SetImageGrey(Image image)
         {
