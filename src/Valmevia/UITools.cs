@@ -52,9 +52,9 @@ namespace Valmevia
             {
                 return component;
             }
-            for (Transform transform = go.transform.parent; transform != null && component == null; transform = transform.parent)
+            for (Transform ancestor = go.transform.parent; ancestor != null && component == null; ancestor = ancestor.parent)
             {
-                component = transform.gameObject.GetComponent<T>();
+                component = ancestor.gameObject.GetComponent<T>();
             }
             return component;
         }
