@@ -19,8 +19,8 @@ namespace Valmevia
             contenText = transform.Find("Content").GetComponent<Text>();
 
 
-            GameObject gmTemp = GameObject.Instantiate(Singleton<ResourcesManager>.Instance.GetResource<GameObject>("SelectItem", "UI/UIWidget/"));
-            gmTemp.transform.SetParent(transform,false);
+            GameObject selectItem = GameObject.Instantiate(Singleton<ResourcesManager>.Instance.GetResource<GameObject>("SelectItem", "UI/UIWidget/"));
+            selectItem.transform.SetParent(transform,false);
 
         }
 
