@@ -246,7 +246,7 @@ namespace Valmevia
         {
             while (dices.Count < 5)
             {
-                Dice dice = AddDice();
+                AddDice();
             }
         }
         #endregion
