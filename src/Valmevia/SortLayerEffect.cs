@@ -6,7 +6,6 @@ namespace Valmevia
     {
         void Awake()
         {
-            var render = GetComponent<Renderer>();
             var materials = GetComponent<Renderer>().materials;
             for (int i = 0; i < materials.Length; i++)
             {
