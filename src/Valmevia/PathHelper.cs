@@ -317,9 +317,7 @@ namespace Valmevia
         {
             refFullPath = PathHelper.NormalizePath(refFullPath);
             targetFullPath = PathHelper.NormalizePath(targetFullPath);
-            string result = string.Empty;
-            result = targetFullPath;
-            return result;
+            return targetFullPath;
         }
 
         /// <summary>
