@@ -11,17 +11,17 @@ namespace Valmevia
             var configPool = Singleton<ConfigPool>.Instance;
             configPool.Initialize();
 
-            var poolManger = MonoSingleton<PoolManager>.GetSingleton();
+            MonoSingleton<PoolManager>.GetSingleton();
             
-            var windowManager = MonoSingleton<WindowManager>.GetSingleton();
+            MonoSingleton<WindowManager>.GetSingleton();
 
-            var sprManager = MonoSingleton<SpriteManager>.GetSingleton();
+            MonoSingleton<SpriteManager>.GetSingleton();
 
-            var entityManager = MonoSingleton<EntityManager>.GetSingleton();
+            MonoSingleton<EntityManager>.GetSingleton();
 
-            var soundManager = MonoSingleton<SoundManager>.GetSingleton();
+            MonoSingleton<SoundManager>.GetSingleton();
 
-            var dropManager = MonoSingleton<DropManager>.GetSingleton();
+            MonoSingleton<DropManager>.GetSingleton();
 
             var resourcesManager = Singleton<ResourcesManager>.Instance;
             resourcesManager.Initialize();
