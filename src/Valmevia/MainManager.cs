@@ -182,8 +182,8 @@ namespace Valmevia
             {
                 // Events whose key has no MonsterData index count as bosses. Their weights feed
                 // the boss roll and all others feed the monster roll.
-                string booleanBoss = OpenDatabase.MonsterData.Find((x) => { return x.id == e.Key; }).index;
-                if (booleanBoss == null)
+                string monsterIndex = OpenDatabase.MonsterData.Find((x) => { return x.id == e.Key; }).index;
+                if (monsterIndex == null)
                 {
                     totalBossProbability += e.Value;
                 }
@@ -858,10 +858,10 @@ namespace Valmevia
                     foreach (KeyValuePair<string, int> e in mazeEvent.events)
                     {
                         //排除boss，以及起始点
-                        string booleanBoss = OpenDatabase.MonsterData.Find((temp => temp.id == e.Key)).index;
+                        string monsterIndex = OpenDatabase.MonsterData.Find((temp => temp.id == e.Key)).index;
                         // A non-null index from MonsterData marks a normal monster, which matches
                         // how Initialize split totalMonsterProbability from totalBossProbability.
-                        if (booleanBoss != null)
+                        if (monsterIndex != null)
                         {
                             currRatio -= e.Value;
                             if (currRatio <= 0)
@@ -1112,8 +1112,8 @@ namespace Valmevia
                         foreach (KeyValuePair<string, int> e in mazeEvent.events)
                         {
                             //查找boss，以及起始点
-                            string booleanBoss = OpenDatabase.MonsterData.Find((temp => temp.id == e.Key)).index;
-                            if (booleanBoss == null)
+                            string monsterIndex = OpenDatabase.MonsterData.Find((temp => temp.id == e.Key)).index;
+                            if (monsterIndex == null)
                             {
                                 currRatio -= e.Value;
                                 if (currRatio <= 0)
