@@ -324,12 +324,12 @@ namespace Valmevia
         {
             // The background field is read as a child index of the Background object. Only the
             // matching child stays active, and an index out of range hides them all.
-            int temp = Convert.ToInt32(MainManager.Instance.MazeAttribute.background);
+            int backgroundIndex = Convert.ToInt32(MainManager.Instance.MazeAttribute.background);
             Transform bg = GameObject.Find("Background").transform;
             for (int i = 0; i < bg.childCount; i++)
             {
                 Transform child = bg.GetChild(i);
-                if (temp == i)
+                if (backgroundIndex == i)
                 {
                     child.gameObject.SetActive(true);
                     continue;
