@@ -61,7 +61,7 @@ namespace Valmevia
         int minY;
         int extraEventsNum;
         public string isBoss;
-        GameObject tempGO = null;
+        GameObject mazeRootObject = null;
         int totalMonsterProbability = 0;
         int totalBossProbability = 0;
         /// <summary>
@@ -145,9 +145,9 @@ namespace Valmevia
             ConversationManager.Instance.NumberOfKill = 0;
 
             // 先销毁之前的迷宫根节点
-            if (tempGO != null)
+            if (mazeRootObject != null)
             {
-                GameObject.Destroy(tempGO);
+                GameObject.Destroy(mazeRootObject);
             }
 
             // 当前迷宫没有存储
@@ -201,10 +201,10 @@ namespace Valmevia
 
             path = "Prefabs/MainScene/"; // 预制路径
 
-            tempGO = ResourcesManager.Instance.GetResource<GameObject>("MazeRoot", path);
-            tempGO = GameObject.Instantiate(tempGO);
-            DontDestroyOnLoad(tempGO);
-            mazeRoot = tempGO.transform; // 迷宫根节点
+            mazeRootObject = ResourcesManager.Instance.GetResource<GameObject>("MazeRoot", path);
+            mazeRootObject = GameObject.Instantiate(mazeRootObject);
+            DontDestroyOnLoad(mazeRootObject);
+            mazeRoot = mazeRootObject.transform; // 迷宫根节点
 
             // 迷宫起点
             MazeNode start = new MazeNode();
