@@ -61,7 +61,7 @@ namespace Valmevia
         int minY;
         int extraEventsNum;
         public string isBoss;
-        GameObject tempGO = null;
+        GameObject mazeRootObject = null;
         int totalMonsterProbability = 0;
         int totalBossProbability = 0;
         /// <summary>
@@ -145,9 +145,9 @@ namespace Valmevia
             ConversationManager.Instance.NumberOfKill = 0;
 
             // 先销毁之前的迷宫根节点
-            if (tempGO != null)
+            if (mazeRootObject != null)
             {
-                GameObject.Destroy(tempGO);
+                GameObject.Destroy(mazeRootObject);
             }
 
             // 当前迷宫没有存储
@@ -182,8 +182,8 @@ namespace Valmevia
             {
                 // Events whose key has no MonsterData index count as bosses. Their weights feed
                 // the boss roll and all others feed the monster roll.
-                string booleanBoss = OpenDatabase.MonsterData.Find((x) => { return x.id == e.Key; }).index;
-                if (booleanBoss == null)
+                string monsterIndex = OpenDatabase.MonsterData.Find((x) => { return x.id == e.Key; }).index;
+                if (monsterIndex == null)
                 {
                     totalBossProbability += e.Value;
                 }
@@ -201,10 +201,10 @@ namespace Valmevia
 
             path = "Prefabs/MainScene/"; // 预制路径
 
-            tempGO = ResourcesManager.Instance.GetResource<GameObject>("MazeRoot", path);
-            tempGO = GameObject.Instantiate(tempGO);
-            DontDestroyOnLoad(tempGO);
-            mazeRoot = tempGO.transform; // 迷宫根节点
+            mazeRootObject = ResourcesManager.Instance.GetResource<GameObject>("MazeRoot", path);
+            mazeRootObject = GameObject.Instantiate(mazeRootObject);
+            DontDestroyOnLoad(mazeRootObject);
+            mazeRoot = mazeRootObject.transform; // 迷宫根节点
 
             // 迷宫起点
             MazeNode start = new MazeNode();
@@ -324,12 +324,12 @@ namespace Valmevia
         {
             // The background field is read as a child index of the Background object. Only the
             // matching child stays active, and an index out of range hides them all.
-            int temp = Convert.ToInt32(MainManager.Instance.MazeAttribute.background);
+            int backgroundIndex = Convert.ToInt32(MainManager.Instance.MazeAttribute.background);
             Transform bg = GameObject.Find("Background").transform;
             for (int i = 0; i < bg.childCount; i++)
             {
                 Transform child = bg.GetChild(i);
-                if (temp == i)
+                if (backgroundIndex == i)
                 {
                     child.gameObject.SetActive(true);
                     continue;
@@ -858,10 +858,10 @@ namespace Valmevia
                     foreach (KeyValuePair<string, int> e in mazeEvent.events)
                     {
                         //排除boss，以及起始点
-                        string booleanBoss = OpenDatabase.MonsterData.Find((temp => temp.id == e.Key)).index;
+                        string monsterIndex = OpenDatabase.MonsterData.Find((temp => temp.id == e.Key)).index;
                         // A non-null index from MonsterData marks a normal monster, which matches
                         // how Initialize split totalMonsterProbability from totalBossProbability.
-                        if (booleanBoss != null)
+                        if (monsterIndex != null)
                         {
                             currRatio -= e.Value;
                             if (currRatio <= 0)
@@ -1112,8 +1112,8 @@ namespace Valmevia
                         foreach (KeyValuePair<string, int> e in mazeEvent.events)
                         {
                             //查找boss，以及起始点
-                            string booleanBoss = OpenDatabase.MonsterData.Find((temp => temp.id == e.Key)).index;
-                            if (booleanBoss == null)
+                            string monsterIndex = OpenDatabase.MonsterData.Find((temp => temp.id == e.Key)).index;
+                            if (monsterIndex == null)
                             {
                                 currRatio -= e.Value;
                                 if (currRatio <= 0)
@@ -1338,7 +1338,7 @@ namespace Valmevia
                         yield break;
                     case 1003:
                         MonoSingleton<SoundManager>.Instance.PlayAudio("SE/pickup");
-                        CharacterPlayer player = (CharacterPlayer)MonoSingleton<EntityManager>.Instance.FindEntity(1);
+                        CharacterPlayer player = (CharacterPlayer)MonoSingleton<EntityManager>.Instance.FindEntity(EntityInterface.playerID);
                         player.Diamond += UnityEngine.Random.Range(ConfigInterface.Instance.mainSceneDiamondMinValue, ConfigInterface.Instance.mainSceneDiamondMaxValue + 1);
                         mainWindow.UpdatePlane();
                         changeCompelete = true;

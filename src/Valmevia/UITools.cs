@@ -17,17 +17,17 @@ namespace Valmevia
             }
           
             Transform child = parent.GetChild(0);
-            int num = targetCount - parent.childCount;
+            int missingCount = targetCount - parent.childCount;
             // Example: 2 children and a target of 5 gives 3 clones.
-            if (num > 0)
+            if (missingCount > 0)
             {
-                for (int i = 0; i < num; i++)
+                for (int i = 0; i < missingCount; i++)
                 {
-                    Transform transform = UnityEngine.Object.Instantiate<Transform>(child, child.position, child.rotation);
+                    Transform clone = UnityEngine.Object.Instantiate<Transform>(child, child.position, child.rotation);
                     // SetParent keeps world placement, so the scale is reset to the template's
                     // own.
-                    transform.SetParent(parent);
-                    transform.localScale = child.localScale;
+                    clone.SetParent(parent);
+                    clone.localScale = child.localScale;
                 }
                 return;
             }
@@ -35,8 +35,7 @@ namespace Valmevia
             // childCount at once.
             for (int j = parent.childCount - 1; j >= targetCount; j--)
             {
-                Transform child2 = parent.GetChild(j);
-                UnityEngine.Object.DestroyImmediate(child2.gameObject);
+                UnityEngine.Object.DestroyImmediate(parent.GetChild(j).gameObject);
             }
         }
         /// <summary>
@@ -44,24 +43,20 @@ namespace Valmevia
         /// </summary>
         public static T FindInParents<T>(GameObject go) where T : Component
         {
-            T result;
             if (go == null)
             {
-                result = (default(T));
-                return result;
+                return default(T);
             }
             T component = go.GetComponent<T>();
             if (component != null)
             {
-                result = component;
-                return result;
+                return component;
             }
-            for (Transform transform = go.transform.parent; transform != null && component == null; transform = transform.parent)
+            for (Transform ancestor = go.transform.parent; ancestor != null && component == null; ancestor = ancestor.parent)
             {
-                component = transform.gameObject.GetComponent<T>();
+                component = ancestor.gameObject.GetComponent<T>();
             }
-            result = component;
-            return result;
+            return component;
         }
         public static void SetImageGrey(Image image)
         {
