@@ -358,7 +358,7 @@ namespace Cloud
             back = transform.Find("back").gameObject;
             Valmevia.EventTriggerListener.Get(back).onClick = BackEquipmentWindow;
             // The player is always entity id 1 here.
-            player = EntityManager.Instance.FindEntity(1) as CharacterPlayer;
+            player = EntityManager.Instance.FindEntity(EntityInterface.playerID) as CharacterPlayer;
             bag = transform.Find("Bag/Panel").GetComponent<RectTransform>();
             Clear();
         }
@@ -624,7 +624,7 @@ namespace Cloud
 
         public void UpdatePlane()
         {
-            CharacterPlayer player = EntityManager.Instance.FindEntity(1) as CharacterPlayer;
+            CharacterPlayer player = EntityManager.Instance.FindEntity(EntityInterface.playerID) as CharacterPlayer;
             if (player != null)
             {
                 // Fraction of HP for the slider; a max HP of zero gives a non-finite value.

@@ -62,7 +62,7 @@ namespace Cloud
 
         protected override void OnAwake()
         {
-            this.player = (EntityManager.Instance.FindEntity(1) as CharacterPlayer);
+            this.player = (EntityManager.Instance.FindEntity(EntityInterface.playerID) as CharacterPlayer);
             this.getEquipment = new BagItem();
             this.currentEquipment = new BagItem();
             this.oneMorePlane = base.transform.Find("OneMore").gameObject;

@@ -168,7 +168,7 @@ namespace Cloud
         public void GetSetNumber()
         {
             setNum = 0;
-            CharacterPlayer cp = MonoSingleton<EntityManager>.Instance.FindEntity(1) as CharacterPlayer;
+            CharacterPlayer cp = MonoSingleton<EntityManager>.Instance.FindEntity(EntityInterface.playerID) as CharacterPlayer;
             for (int i = 0; i < 4; i++)
             {
                 if (cp != null && cp.Equipments[i].setType == setType)

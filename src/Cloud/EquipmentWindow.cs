@@ -44,7 +44,7 @@ namespace Cloud
             bookRoot = GameObject.Find("Equipments/Book");
             // Entity 1 is taken as the player; the BagItem setup below assumes it is found and has
             // at least four equipment entries.
-            player = EntityManager.Instance.FindEntity(1) as CharacterPlayer;
+            player = EntityManager.Instance.FindEntity(EntityInterface.playerID) as CharacterPlayer;
             box = GameObject.Find("Top/Box");
 
             // Equipments indices 0 to 3 must match the slot order here, in newIcons and in hasNew.
@@ -179,7 +179,7 @@ namespace Cloud
 
         public void UpdatePlane()
         {
-            CharacterPlayer player = EntityManager.Instance.FindEntity(1) as CharacterPlayer;
+            CharacterPlayer player = EntityManager.Instance.FindEntity(EntityInterface.playerID) as CharacterPlayer;
             if (player != null)
 			{
                 // Multiplying by 1f keeps the division from being an integer division, e.g. 30 of

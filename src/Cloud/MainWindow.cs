@@ -50,7 +50,7 @@ namespace Cloud
             equipment = transform.Find("Equip").gameObject;
             newIcon = GameObject.Find("Equip/text_001").GetComponent<Image>();
             box = GameObject.Find("Top/Box");
-            player = MonoSingleton<EntityManager>.Instance.FindEntity(1) as CharacterPlayer;
+            player = MonoSingleton<EntityManager>.Instance.FindEntity(EntityInterface.playerID) as CharacterPlayer;
             EventTriggerListener.Get(box).onClick = OpenBonusWindow;
             MonoSingleton<WindowManager>.Instance.EventSystem.enabled = true;
             equipment.GetComponent<Button>().onClick.AddListener(() => { OpenEquipmentWindow(); });

@@ -71,7 +71,7 @@ namespace Cloud
         //血量相关==============================================================
         public void Heal()
         {
-            player = Valmevia.MonoSingleton<Valmevia.EntityManager>.Instance.FindEntity(1) as Valmevia.CharacterPlayer;
+            player = Valmevia.MonoSingleton<Valmevia.EntityManager>.Instance.FindEntity(Valmevia.EntityInterface.playerID) as Valmevia.CharacterPlayer;
             // The heal is a percentage of attack with integer division, e.g. Atk 45 and value 20
             // give 45*20/100 = 9. The result is then capped at max HP.
             player.CurrHP = player.CurrHP + player.Attribute.Atk * value / 100;
@@ -84,7 +84,7 @@ namespace Cloud
         public void Hurt()
         {
             monster = Valmevia.MonoSingleton<Valmevia.EntityManager>.Instance.FindEntity(Valmevia.EntityManager.monsterID) as Valmevia.Monster;
-            player = Valmevia.MonoSingleton<Valmevia.EntityManager>.Instance.FindEntity(1) as Valmevia.CharacterPlayer;
+            player = Valmevia.MonoSingleton<Valmevia.EntityManager>.Instance.FindEntity(Valmevia.EntityInterface.playerID) as Valmevia.CharacterPlayer;
             // Damage uses the same formula as Heal, e.g. Atk 30 and value 50 give 15. HP is
             // clamped at 0 because other code checks CurrHP == 0 to detect death.
             monster.CurrHP -= player.Attribute.Atk * value / 100;
@@ -100,7 +100,7 @@ namespace Cloud
             // This logs the player field before it is assigned below, so it shows whatever the
             // previous call left there.
             Debug.Log("PassiveSkill-----------AddDiceNum" + this.player);
-            player = Valmevia.MonoSingleton<Valmevia.EntityManager>.Instance.FindEntity(1) as Valmevia.CharacterPlayer;
+            player = Valmevia.MonoSingleton<Valmevia.EntityManager>.Instance.FindEntity(Valmevia.EntityInterface.playerID) as Valmevia.CharacterPlayer;
             player.AditionalRollNum += value;
         }
 
@@ -157,7 +157,7 @@ namespace Cloud
 
         public void DiceMinimum()
         {
-            Valmevia.CharacterPlayer player = Valmevia.MonoSingleton<Valmevia.EntityManager>.Instance.FindEntity(1) as Valmevia.CharacterPlayer;
+            Valmevia.CharacterPlayer player = Valmevia.MonoSingleton<Valmevia.EntityManager>.Instance.FindEntity(Valmevia.EntityInterface.playerID) as Valmevia.CharacterPlayer;
             int num = player.DicesUse.Count;
             // Raises only the last die in DicesUse, the one just rolled, and only when it rolled
             // below value.
@@ -167,13 +167,13 @@ namespace Cloud
 
         public void IncreaseSkillDamage()
         {
-            Valmevia.CharacterPlayer player = Valmevia.MonoSingleton<Valmevia.EntityManager>.Instance.FindEntity(1) as Valmevia.CharacterPlayer;
+            Valmevia.CharacterPlayer player = Valmevia.MonoSingleton<Valmevia.EntityManager>.Instance.FindEntity(Valmevia.EntityInterface.playerID) as Valmevia.CharacterPlayer;
             // value is a percentage: 50 adds 0.5, and 150 adds 1.5.
             player.skillBoost += value / 100f;
         }
         public void RestoreSkillDamage()
         {
-            Valmevia.CharacterPlayer player = Valmevia.MonoSingleton<Valmevia.EntityManager>.Instance.FindEntity(1) as Valmevia.CharacterPlayer;
+            Valmevia.CharacterPlayer player = Valmevia.MonoSingleton<Valmevia.EntityManager>.Instance.FindEntity(Valmevia.EntityInterface.playerID) as Valmevia.CharacterPlayer;
             // Must mirror IncreaseSkillDamage exactly so the boost nets to zero after restore.
             player.skillBoost -= value / 100f;
         }

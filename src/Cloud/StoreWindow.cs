@@ -30,7 +30,7 @@ namespace Cloud
 
         protected override void OnAwake()
         {
-            player = MonoSingleton<EntityManager>.Instance.FindEntity(1) as CharacterPlayer;
+            player = MonoSingleton<EntityManager>.Instance.FindEntity(EntityInterface.playerID) as CharacterPlayer;
             playerHp = transform.Find("Top/PlayerHp").GetComponent<Slider>();
             playerAtkText = transform.Find("Top/attack/Text").GetComponent<Text>();
             diamondNum = GameObject.Find("Top/gemstone/Number").GetComponent<Text>();
@@ -373,7 +373,7 @@ namespace Cloud
 
         public void UpdatePlane()
         {
-            CharacterPlayer player = MonoSingleton<EntityManager>.Instance.FindEntity(1) as CharacterPlayer;
+            CharacterPlayer player = MonoSingleton<EntityManager>.Instance.FindEntity(EntityInterface.playerID) as CharacterPlayer;
             if (player != null)
             {
                 // Divides by maximum health; if that is 0 the ratio is not a finite number.
