@@ -69,7 +69,7 @@ namespace Cloud
             passiveSkillDescription = ea.passiveSkillDescription;
             // Part 3 never gets passives. Ids are 1-based, so id 3 reads PassiveSkillData[2]; a
             // set item also needs valid setSkill1 and setSkill2, or indexing fails.
-            if (part != 3 && passive != 0)
+            if (part != (int)CharacterPart.Book && passive != 0)
             {
                 PassiveSkillStruct ps = OpenDatabase.PassiveSkillData[passive - 1];
                 passiveSkillStruct.Add(ps);
@@ -130,7 +130,7 @@ namespace Cloud
 
             passive = System.Convert.ToInt32(ea.passive);
             passiveSkillDescription = ea.passiveSkillDescription;
-            if (part != 3 && passive != 0)
+            if (part != (int)CharacterPart.Book && passive != 0)
             {
                 PassiveSkillStruct ps = OpenDatabase.PassiveSkillData[passive - 1];
                 passiveSkillStruct.Add(ps);
@@ -277,7 +277,7 @@ namespace Cloud
             GetSetNumber();
 
             //修改技能
-			if( part == 3  )
+			if( part == (int)CharacterPart.Book  )
 			{
 				cp.SetSkills();
 			}
@@ -285,7 +285,7 @@ namespace Cloud
             //被动
 
 
-			if (part != 3 && passive != 0)
+			if (part != (int)CharacterPart.Book && passive != 0)
             {
                 PassiveSkillListener();
 
@@ -297,7 +297,7 @@ namespace Cloud
             cp.Equipments[part] = this;
             GetSetNumber();
             // Parts 0 and 3 add attack; every other part adds HP.
-            if (part == 0 || part == 3)
+            if (part == (int)CharacterPart.Weapon || part == (int)CharacterPart.Book)
             {
                 cp.Attribute.Atk += atk;
             }
@@ -317,13 +317,13 @@ namespace Cloud
 			PlayerPrefs.SetInt("atk", cp.Attribute.Atk);
 
             //修改技能
-			if( part == 3  )
+			if( part == (int)CharacterPart.Book  )
 			{
 				cp.SetSkills();
 			}
 
             //被动
-            if (part != 3 && passive != 0)
+            if (part != (int)CharacterPart.Book && passive != 0)
             {
                 PassiveSkillListener();
 
@@ -336,7 +336,7 @@ namespace Cloud
         public void Disarm(CharacterPlayer cp)
         {
             
-            if (part == 0 || part == 3)
+            if (part == (int)CharacterPart.Weapon || part == (int)CharacterPart.Book)
             {
                 cp.Attribute.Atk -= atk;
             }
@@ -350,7 +350,7 @@ namespace Cloud
 
             //被动
 
-            if (part != 3 && passive != 0)
+            if (part != (int)CharacterPart.Book && passive != 0)
             {
                 CancelPassiveSkillListener();
 
