@@ -563,16 +563,16 @@ namespace Cloud
                 // but not saved.
                 switch (index)
                 {
-                    case 0:
+                    case (int)CharacterPart.Weapon:
                         PlayerPrefs.SetString("weapon", index2);
                         break;
-                    case 1:
+                    case (int)CharacterPart.Head:
                         PlayerPrefs.SetString("head", index2);
                         break;
-                    case 2:
+                    case (int)CharacterPart.Body:
                         PlayerPrefs.SetString("body", index2);
                         break;
-                    case 3:
+                    case (int)CharacterPart.Book:
                         PlayerPrefs.SetString("book", index2);
                         break;
                 }
@@ -605,16 +605,16 @@ namespace Cloud
             item.Equipment.Equip(player);
             switch (index)
             {
-                case 0:
+                case (int)CharacterPart.Weapon:
                     PlayerPrefs.SetString("weapon", equipmentIndex);
                     break;
-                case 1:
+                case (int)CharacterPart.Head:
                     PlayerPrefs.SetString("head", equipmentIndex);
                     break;
-                case 2:
+                case (int)CharacterPart.Body:
                     PlayerPrefs.SetString("body", equipmentIndex);
                     break;
-                case 3:
+                case (int)CharacterPart.Book:
                     PlayerPrefs.SetString("book", equipmentIndex);
                     break;
             }

@@ -166,7 +166,7 @@ namespace Cloud
             // offers a set item; a last part of 3 never does.
             int num = UnityEngine.Random.Range(1, 101);
             Image component2 = this.parts[5].GetComponent<Image>();
-            if (num <= ConfigInterface.Instance.SetProbability && this.partArray[5] != 3)
+            if (num <= ConfigInterface.Instance.SetProbability && this.partArray[5] != (int)CharacterPart.Book)
             {
                 this.isSet = true;
                 this.shenqi.SetActive(true);
