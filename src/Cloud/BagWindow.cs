@@ -551,29 +551,29 @@ namespace Cloud
             int index = item.Equipment.part;
             if (player.Equipments[index] == null) //没有装备  直接穿上
             {
-                string index2 = item.Equipment.index.ToString();
-                string level2 = item.Equipment.level.ToString();
-                index2 = index2.PadLeft(4, '0');
-                level2 = level2.PadLeft(3, '0');
-                index2 = index2 + ',' + level2;
+                string itemIndex = item.Equipment.index.ToString();
+                string itemLevel = item.Equipment.level.ToString();
+                itemIndex = itemIndex.PadLeft(4, '0');
+                itemLevel = itemLevel.PadLeft(3, '0');
+                itemIndex = itemIndex + ',' + itemLevel;
                 // Removes the 9-character entry, separator included, before equipping.
-                player.items = player.items.Remove(player.items.IndexOf(index2), 9);               
+                player.items = player.items.Remove(player.items.IndexOf(itemIndex), 9);               
                 item.Equipment.Equip(player);
                 // Slots 0 to 3 save under weapon, head, body and book; other parts are equipped
                 // but not saved.
                 switch (index)
                 {
                     case (int)CharacterPart.Weapon:
-                        PlayerPrefs.SetString("weapon", index2);
+                        PlayerPrefs.SetString("weapon", itemIndex);
                         break;
                     case (int)CharacterPart.Head:
-                        PlayerPrefs.SetString("head", index2);
+                        PlayerPrefs.SetString("head", itemIndex);
                         break;
                     case (int)CharacterPart.Body:
-                        PlayerPrefs.SetString("body", index2);
+                        PlayerPrefs.SetString("body", itemIndex);
                         break;
                     case (int)CharacterPart.Book:
-                        PlayerPrefs.SetString("book", index2);
+                        PlayerPrefs.SetString("book", itemIndex);
                         break;
                 }
                 PlayerPrefs.Save();
