@@ -20,8 +20,8 @@ namespace Cloud
         private Button next;
         private Button start;
         private Button goon;
-        private Text text1;
-        private Text text2;
+        private Text dice1Text;
+        private Text dice2Text;
         private Slider rollNum;
         private Transform textNum1;
         private Transform textNum2;
@@ -68,8 +68,8 @@ namespace Cloud
             this.oneMorePlane = base.transform.Find("OneMore").gameObject;
             this.rollDicePlane = base.transform.Find("RollDice").gameObject;
             this.successPlane = base.transform.Find("Success").gameObject;
-            this.text1 = base.transform.Find("RollDice/Dice1/skin/SB01/Text").GetComponent<Text>();
-            this.text2 = base.transform.Find("RollDice/Dice2/skin/SB01/Text").GetComponent<Text>();
+            this.dice1Text = base.transform.Find("RollDice/Dice1/skin/SB01/Text").GetComponent<Text>();
+            this.dice2Text = base.transform.Find("RollDice/Dice2/skin/SB01/Text").GetComponent<Text>();
             this.fire = base.transform.Find("RollDice/RollNum/Handle Slide Area/Handle/Ui_fire").GetComponent<ParticleSystem>();
             this.dice1Ctrl = base.transform.Find("RollDice/Dice1").gameObject.AddComponent<PlayerController>();
             this.dice2Ctrl = base.transform.Find("RollDice/Dice2").gameObject.AddComponent<PlayerController>();
@@ -307,8 +307,8 @@ namespace Cloud
         private IEnumerator RollDice()
         {
             string newText = string.Empty;
-            this.text2.text = newText;
-            this.text1.text = newText;
+            this.dice2Text.text = newText;
+            this.dice1Text.text = newText;
             // Input is blocked for the whole roll so no button can change state while the
             // coroutine is waiting; it is turned back on only at the end.
             WindowManager.Instance.EventSystem.enabled = false;
@@ -321,7 +321,7 @@ namespace Cloud
             // by GetNewRange and is built up one die at a time so the slider climbs in two stages.
             this.num1 = UnityEngine.Random.Range(1, 7);
             this.total += this.num1;
-            this.text1.text = this.num1.ToString();
+            this.dice1Text.text = this.num1.ToString();
             yield return new WaitForSeconds(0.5f);
             this.dice2Ctrl.Rotate(null);
             SoundManager.Instance.PlayAudio("SE/throw");
@@ -330,7 +330,7 @@ namespace Cloud
             this.dice2Ctrl.Idle();
             this.num2 = UnityEngine.Random.Range(1, 7);
             this.total += this.num2;
-            this.text2.text = this.num2.ToString();
+            this.dice2Text.text = this.num2.ToString();
             yield return new WaitForSeconds(1f);
             // Success needs the two-dice total inside the range with both ends included; for
             // example a range of 5 to 9 accepts 5, 7 and 9 but not 10.
