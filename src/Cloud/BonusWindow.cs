@@ -25,8 +25,8 @@ namespace Cloud
         private Slider rollNum;
         private Transform textNum1;
         private Transform textNum2;
-        private int num1;
-        private int num2;
+        private int dice1Num;
+        private int dice2Num;
         private int total;
         private Vector2 range;
         private int quality;
@@ -319,18 +319,18 @@ namespace Cloud
             this.dice1Ctrl.Idle();
             // Each die is 1 to 6 because the upper bound is excluded. The total was reset to zero
             // by GetNewRange and is built up one die at a time so the slider climbs in two stages.
-            this.num1 = UnityEngine.Random.Range(1, 7);
-            this.total += this.num1;
-            this.dice1Text.text = this.num1.ToString();
+            this.dice1Num = UnityEngine.Random.Range(1, 7);
+            this.total += this.dice1Num;
+            this.dice1Text.text = this.dice1Num.ToString();
             yield return new WaitForSeconds(0.5f);
             this.dice2Ctrl.Rotate(null);
             SoundManager.Instance.PlayAudio("SE/throw");
             yield return new WaitForSeconds(0.5f);
             SoundManager.Instance.PlayAudio("SE/Earth");
             this.dice2Ctrl.Idle();
-            this.num2 = UnityEngine.Random.Range(1, 7);
-            this.total += this.num2;
-            this.dice2Text.text = this.num2.ToString();
+            this.dice2Num = UnityEngine.Random.Range(1, 7);
+            this.total += this.dice2Num;
+            this.dice2Text.text = this.dice2Num.ToString();
             yield return new WaitForSeconds(1f);
             // Success needs the two-dice total inside the range with both ends included; for
             // example a range of 5 to 9 accepts 5, 7 and 9 but not 10.
