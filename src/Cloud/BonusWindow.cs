@@ -159,25 +159,25 @@ namespace Cloud
             };
             for (int i = 0; i < 5; i++)
             {
-                Image component = this.parts[i].GetComponent<Image>();
-                component.sprite = (Resources.Load("UI/UIWidget/BonusWindow/icon_" + this.partArray[i], typeof(Sprite)) as Sprite);
+                Image partIcon = this.parts[i].GetComponent<Image>();
+                partIcon.sprite = (Resources.Load("UI/UIWidget/BonusWindow/icon_" + this.partArray[i], typeof(Sprite)) as Sprite);
             }
             // Percentage roll from 1 to 100 against SetProbability decides whether the last box
             // offers a set item; a last part of 3 never does.
-            int num = UnityEngine.Random.Range(1, 101);
-            Image component2 = this.parts[5].GetComponent<Image>();
-            if (num <= ConfigInterface.Instance.SetProbability && this.partArray[5] != (int)CharacterPart.Book)
+            int setRoll = UnityEngine.Random.Range(1, 101);
+            Image lastPartIcon = this.parts[5].GetComponent<Image>();
+            if (setRoll <= ConfigInterface.Instance.SetProbability && this.partArray[5] != (int)CharacterPart.Book)
             {
                 this.isSet = true;
                 this.shenqi.SetActive(true);
-                component2.enabled = false;
+                lastPartIcon.enabled = false;
             }
             else
             {
                 this.isSet = false;
                 this.shenqi.SetActive(false);
-                component2.enabled = true;
-                component2.sprite = (Resources.Load("UI/UIWidget/BonusWindow/icon_" + this.partArray[5], typeof(Sprite)) as Sprite);
+                lastPartIcon.enabled = true;
+                lastPartIcon.sprite = (Resources.Load("UI/UIWidget/BonusWindow/icon_" + this.partArray[5], typeof(Sprite)) as Sprite);
             }
             // Each opening starts again at the first box, and FreshBoxes resets every box before
             // the first one is lit.
