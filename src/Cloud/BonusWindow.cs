@@ -107,12 +107,12 @@ namespace Cloud
             this.shakes = new Animator[6];
             for (int i = 0; i < 6; i++)
             {
-                Transform transform = base.transform.Find("Boxes/Box_" + (i + 1));
-                this.boxes[i] = transform.Find("Box").gameObject;
-                this.parts[i] = transform.Find("Part").gameObject;
-                this.boxesBottom[i] = transform.Find("Box_di").GetComponent<Image>();
-                this.lights[i] = transform.Find("Light").gameObject;
-                this.effects[i] = transform.Find("Effect").gameObject;
+                Transform boxRoot = base.transform.Find("Boxes/Box_" + (i + 1));
+                this.boxes[i] = boxRoot.Find("Box").gameObject;
+                this.parts[i] = boxRoot.Find("Part").gameObject;
+                this.boxesBottom[i] = boxRoot.Find("Box_di").GetComponent<Image>();
+                this.lights[i] = boxRoot.Find("Light").gameObject;
+                this.effects[i] = boxRoot.Find("Effect").gameObject;
                 this.shakes[i] = this.boxes[i].GetComponent<Animator>();
             }
         }
