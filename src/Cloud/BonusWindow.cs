@@ -261,10 +261,9 @@ namespace Cloud
             this.textNum2 = base.transform.Find("RollDice/TextNumber/" + this.range.y);
             this.textNum1.gameObject.SetActive(true);
             this.textNum2.gameObject.SetActive(true);
-            foreach (object obj in base.transform.Find("RollDice/RollNum/Range"))
+            foreach (Transform child in base.transform.Find("RollDice/RollNum/Range"))
             {
-                Transform transform = (Transform)obj;
-                Debug.Log(transform.name);
+                Debug.Log(child.name);
             }
             // Maps the range ends to the shader's 0 to 1 band across the slider; a low end of 5
             // gives 0.0805 * 5 + 0.02 = 0.4225, a high end of 9 gives 0.08 * 9 + 0.02 = 0.74, and
