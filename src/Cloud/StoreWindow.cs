@@ -94,7 +94,7 @@ namespace Cloud
                 print(prefab.Count + "   "+value + "   ");
                 print(prefab[value]);
                 GameObject go = Resources.Load("Prefabs/StoreWindow/" + prefab[value]) as GameObject; 
-                go = Instantiate(go) as GameObject;
+                go = Instantiate(go);
                 go.transform.SetParent(goodses[i].transform);
                 go.transform.localPosition = Vector3.zero;
                 go.transform.localScale = new Vector3(0.7f, 0.7f, 0.7f);
