@@ -205,8 +205,8 @@ namespace Cloud
             // named Goods0..Goods9 for this to parse.
             string goName = btn.gameObject.transform.parent.gameObject.name;
             string tempS = goName[goName.Length - 1].ToString();
-            int value = Convert.ToInt32(tempS);
-            goodses[value].SetActive(false);
+            int slot = Convert.ToInt32(tempS);
+            goodses[slot].SetActive(false);
             player.Attribute.Atk += MonoSingleton<ConfigInterface>.Instance.atkValue;
             PlayerPrefs.SetInt("atk", player.Attribute.Atk);
             // The button is disabled before diamonds are taken so the same offer cannot be bought
@@ -246,8 +246,8 @@ namespace Cloud
 
             string goName = btn.gameObject.transform.parent.gameObject.name;
             string tempS = goName[goName.Length - 1].ToString();
-            int value2 = Convert.ToInt32(tempS);
-            goodses[value2].SetActive(false);
+            int slot = Convert.ToInt32(tempS);
+            goodses[slot].SetActive(false);
             player.AddEquipment(equipment.Equipment.index.ToString(), equipment.Equipment.level.ToString());
             GameObject.Destroy(equipment.Item);
             equipment = null;
@@ -282,8 +282,8 @@ namespace Cloud
             }
             string goName = btn.gameObject.transform.parent.gameObject.name;
             string tempS = goName[goName.Length - 1].ToString();
-            int value2 = Convert.ToInt32(tempS);
-            goodses[value2].SetActive(false);
+            int slot = Convert.ToInt32(tempS);
+            goodses[slot].SetActive(false);
             player.AddEquipment(equipment.Equipment.index.ToString(), equipment.Equipment.level.ToString());
             GameObject.Destroy(equipment.Item);
             equipment = null;
@@ -300,8 +300,8 @@ namespace Cloud
             }
             string goName = btn.gameObject.transform.parent.gameObject.name;
             string tempS = goName[goName.Length - 1].ToString();
-            int value = Convert.ToInt32(tempS);
-            goodses[value].SetActive(false);
+            int slot = Convert.ToInt32(tempS);
+            goodses[slot].SetActive(false);
             player.Attribute.Hp += MonoSingleton<ConfigInterface>.Instance.hpValue;
             PlayerPrefs.SetInt("hp", player.Attribute.Hp);
             btn.interactable = false;
@@ -323,7 +323,7 @@ namespace Cloud
             // so it can be bought again while health is below the maximum.
             string goName = btn.gameObject.transform.parent.gameObject.name;
             string tempS = goName[goName.Length - 1].ToString();
-            int value = Convert.ToInt32(tempS);            
+            int slot = Convert.ToInt32(tempS);            
             if (player.CurrHP < player.Attribute.Hp)
             {
                 // Heals by a share of maximum health: with 150 max HP and recoverValue 0.5 this
