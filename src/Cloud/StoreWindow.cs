@@ -204,8 +204,8 @@ namespace Cloud
             // Slot index comes from the last character of the parent's name, so slots must stay
             // named Goods0..Goods9 for this to parse.
             string goName = btn.gameObject.transform.parent.gameObject.name;
-            string tempS = goName[goName.Length - 1].ToString();
-            int slot = Convert.ToInt32(tempS);
+            string slotDigit = goName[goName.Length - 1].ToString();
+            int slot = Convert.ToInt32(slotDigit);
             goodses[slot].SetActive(false);
             player.Attribute.Atk += MonoSingleton<ConfigInterface>.Instance.atkValue;
             PlayerPrefs.SetInt("atk", player.Attribute.Atk);
@@ -245,8 +245,8 @@ namespace Cloud
             }
 
             string goName = btn.gameObject.transform.parent.gameObject.name;
-            string tempS = goName[goName.Length - 1].ToString();
-            int slot = Convert.ToInt32(tempS);
+            string slotDigit = goName[goName.Length - 1].ToString();
+            int slot = Convert.ToInt32(slotDigit);
             goodses[slot].SetActive(false);
             player.AddEquipment(equipment.Equipment.index.ToString(), equipment.Equipment.level.ToString());
             GameObject.Destroy(equipment.Item);
@@ -281,8 +281,8 @@ namespace Cloud
                 }
             }
             string goName = btn.gameObject.transform.parent.gameObject.name;
-            string tempS = goName[goName.Length - 1].ToString();
-            int slot = Convert.ToInt32(tempS);
+            string slotDigit = goName[goName.Length - 1].ToString();
+            int slot = Convert.ToInt32(slotDigit);
             goodses[slot].SetActive(false);
             player.AddEquipment(equipment.Equipment.index.ToString(), equipment.Equipment.level.ToString());
             GameObject.Destroy(equipment.Item);
@@ -299,8 +299,8 @@ namespace Cloud
                 return;
             }
             string goName = btn.gameObject.transform.parent.gameObject.name;
-            string tempS = goName[goName.Length - 1].ToString();
-            int slot = Convert.ToInt32(tempS);
+            string slotDigit = goName[goName.Length - 1].ToString();
+            int slot = Convert.ToInt32(slotDigit);
             goodses[slot].SetActive(false);
             player.Attribute.Hp += MonoSingleton<ConfigInterface>.Instance.hpValue;
             PlayerPrefs.SetInt("hp", player.Attribute.Hp);
@@ -322,8 +322,8 @@ namespace Cloud
             // Unlike the other purchases, healing leaves its offer visible and the button active,
             // so it can be bought again while health is below the maximum.
             string goName = btn.gameObject.transform.parent.gameObject.name;
-            string tempS = goName[goName.Length - 1].ToString();
-            int slot = Convert.ToInt32(tempS);            
+            string slotDigit = goName[goName.Length - 1].ToString();
+            int slot = Convert.ToInt32(slotDigit);            
             if (player.CurrHP < player.Attribute.Hp)
             {
                 // Heals by a share of maximum health: with 150 max HP and recoverValue 0.5 this
