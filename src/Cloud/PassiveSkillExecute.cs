@@ -158,11 +158,11 @@ namespace Cloud
         public void DiceMinimum()
         {
             Valmevia.CharacterPlayer player = Valmevia.MonoSingleton<Valmevia.EntityManager>.Instance.FindEntity(Valmevia.EntityInterface.playerID) as Valmevia.CharacterPlayer;
-            int num = player.DicesUse.Count;
+            int diceCount = player.DicesUse.Count;
             // Raises only the last die in DicesUse, the one just rolled, and only when it rolled
             // below value.
-            if (player.DicesUse[num - 1].RollNum < value)
-                player.DicesUse[num - 1].RollNum = value;
+            if (player.DicesUse[diceCount - 1].RollNum < value)
+                player.DicesUse[diceCount - 1].RollNum = value;
         }
 
         public void IncreaseSkillDamage()
