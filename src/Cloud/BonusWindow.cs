@@ -197,7 +197,7 @@ namespace Cloud
 
         private void OpenRechargeWindow()
         {
-            WindowManager.Instance.OpenWindow(WindowID.RechargeWindow, new object[0]);
+            WindowManager.Instance.OpenWindow(WindowID.RechargeWindow);
         }
 
         private void FreshBoxes()
@@ -282,7 +282,7 @@ namespace Cloud
                 GameObject.Find("Camera").GetComponent<CameraController>().enabled = true;
             GameObject.Find("GameApp").GetComponent<Click>().enabled = true;
             WindowManager.Instance.CloseWindow(WindowID.BonusWindow, false);
-            WindowManager.Instance.OpenWindow(WindowID.MainWindow, new object[0]);
+            WindowManager.Instance.OpenWindow(WindowID.MainWindow);
         }
 
         private void OnClickNext()
@@ -435,7 +435,7 @@ namespace Cloud
                 GameObject.Find("Camera").GetComponent<CameraController>().enabled = true;
             GameObject.Find("GameApp").GetComponent<Click>().enabled = true;
             WindowManager.Instance.CloseWindow(WindowID.BonusWindow, false);
-            WindowManager.Instance.OpenWindow(WindowID.MainWindow, new object[0]);
+            WindowManager.Instance.OpenWindow(WindowID.MainWindow);
         }
         private void OnClickGetInFightScene(GameObject go)
         {
