@@ -358,7 +358,7 @@ namespace Cloud
             back = transform.Find("back").gameObject;
             Valmevia.EventTriggerListener.Get(back).onClick = BackEquipmentWindow;
             // The player is always entity id 1 here.
-            player = EntityManager.Instance.FindEntity(1) as CharacterPlayer;
+            player = EntityManager.Instance.FindEntity(EntityInterface.playerID) as CharacterPlayer;
             bag = transform.Find("Bag/Panel").GetComponent<RectTransform>();
             Clear();
         }
@@ -551,29 +551,29 @@ namespace Cloud
             int index = item.Equipment.part;
             if (player.Equipments[index] == null) //没有装备  直接穿上
             {
-                string index2 = item.Equipment.index.ToString();
-                string level2 = item.Equipment.level.ToString();
-                index2 = index2.PadLeft(4, '0');
-                level2 = level2.PadLeft(3, '0');
-                index2 = index2 + ',' + level2;
+                string itemIndex = item.Equipment.index.ToString();
+                string itemLevel = item.Equipment.level.ToString();
+                itemIndex = itemIndex.PadLeft(4, '0');
+                itemLevel = itemLevel.PadLeft(3, '0');
+                itemIndex = itemIndex + ',' + itemLevel;
                 // Removes the 9-character entry, separator included, before equipping.
-                player.items = player.items.Remove(player.items.IndexOf(index2), 9);               
+                player.items = player.items.Remove(player.items.IndexOf(itemIndex), 9);               
                 item.Equipment.Equip(player);
                 // Slots 0 to 3 save under weapon, head, body and book; other parts are equipped
                 // but not saved.
                 switch (index)
                 {
-                    case 0:
-                        PlayerPrefs.SetString("weapon", index2);
+                    case (int)CharacterPart.Weapon:
+                        PlayerPrefs.SetString("weapon", itemIndex);
                         break;
-                    case 1:
-                        PlayerPrefs.SetString("head", index2);
+                    case (int)CharacterPart.Head:
+                        PlayerPrefs.SetString("head", itemIndex);
                         break;
-                    case 2:
-                        PlayerPrefs.SetString("body", index2);
+                    case (int)CharacterPart.Body:
+                        PlayerPrefs.SetString("body", itemIndex);
                         break;
-                    case 3:
-                        PlayerPrefs.SetString("book", index2);
+                    case (int)CharacterPart.Book:
+                        PlayerPrefs.SetString("book", itemIndex);
                         break;
                 }
                 PlayerPrefs.Save();
@@ -605,16 +605,16 @@ namespace Cloud
             item.Equipment.Equip(player);
             switch (index)
             {
-                case 0:
+                case (int)CharacterPart.Weapon:
                     PlayerPrefs.SetString("weapon", equipmentIndex);
                     break;
-                case 1:
+                case (int)CharacterPart.Head:
                     PlayerPrefs.SetString("head", equipmentIndex);
                     break;
-                case 2:
+                case (int)CharacterPart.Body:
                     PlayerPrefs.SetString("body", equipmentIndex);
                     break;
-                case 3:
+                case (int)CharacterPart.Book:
                     PlayerPrefs.SetString("book", equipmentIndex);
                     break;
             }
@@ -624,7 +624,7 @@ namespace Cloud
 
         public void UpdatePlane()
         {
-            CharacterPlayer player = EntityManager.Instance.FindEntity(1) as CharacterPlayer;
+            CharacterPlayer player = EntityManager.Instance.FindEntity(EntityInterface.playerID) as CharacterPlayer;
             if (player != null)
             {
                 // Fraction of HP for the slider; a max HP of zero gives a non-finite value.

@@ -20,13 +20,13 @@ namespace Cloud
         private Button next;
         private Button start;
         private Button goon;
-        private Text text1;
-        private Text text2;
+        private Text dice1Text;
+        private Text dice2Text;
         private Slider rollNum;
         private Transform textNum1;
         private Transform textNum2;
-        private int num1;
-        private int num2;
+        private int dice1Num;
+        private int dice2Num;
         private int total;
         private Vector2 range;
         private int quality;
@@ -62,14 +62,14 @@ namespace Cloud
 
         protected override void OnAwake()
         {
-            this.player = (EntityManager.Instance.FindEntity(1) as CharacterPlayer);
+            this.player = (EntityManager.Instance.FindEntity(EntityInterface.playerID) as CharacterPlayer);
             this.getEquipment = new BagItem();
             this.currentEquipment = new BagItem();
             this.oneMorePlane = base.transform.Find("OneMore").gameObject;
             this.rollDicePlane = base.transform.Find("RollDice").gameObject;
             this.successPlane = base.transform.Find("Success").gameObject;
-            this.text1 = base.transform.Find("RollDice/Dice1/skin/SB01/Text").GetComponent<Text>();
-            this.text2 = base.transform.Find("RollDice/Dice2/skin/SB01/Text").GetComponent<Text>();
+            this.dice1Text = base.transform.Find("RollDice/Dice1/skin/SB01/Text").GetComponent<Text>();
+            this.dice2Text = base.transform.Find("RollDice/Dice2/skin/SB01/Text").GetComponent<Text>();
             this.fire = base.transform.Find("RollDice/RollNum/Handle Slide Area/Handle/Ui_fire").GetComponent<ParticleSystem>();
             this.dice1Ctrl = base.transform.Find("RollDice/Dice1").gameObject.AddComponent<PlayerController>();
             this.dice2Ctrl = base.transform.Find("RollDice/Dice2").gameObject.AddComponent<PlayerController>();
@@ -107,12 +107,12 @@ namespace Cloud
             this.shakes = new Animator[6];
             for (int i = 0; i < 6; i++)
             {
-                Transform transform = base.transform.Find("Boxes/Box_" + (i + 1));
-                this.boxes[i] = transform.Find("Box").gameObject;
-                this.parts[i] = transform.Find("Part").gameObject;
-                this.boxesBottom[i] = transform.Find("Box_di").GetComponent<Image>();
-                this.lights[i] = transform.Find("Light").gameObject;
-                this.effects[i] = transform.Find("Effect").gameObject;
+                Transform boxRoot = base.transform.Find("Boxes/Box_" + (i + 1));
+                this.boxes[i] = boxRoot.Find("Box").gameObject;
+                this.parts[i] = boxRoot.Find("Part").gameObject;
+                this.boxesBottom[i] = boxRoot.Find("Box_di").GetComponent<Image>();
+                this.lights[i] = boxRoot.Find("Light").gameObject;
+                this.effects[i] = boxRoot.Find("Effect").gameObject;
                 this.shakes[i] = this.boxes[i].GetComponent<Animator>();
             }
         }
@@ -159,25 +159,25 @@ namespace Cloud
             };
             for (int i = 0; i < 5; i++)
             {
-                Image component = this.parts[i].GetComponent<Image>();
-                component.sprite = (Resources.Load("UI/UIWidget/BonusWindow/icon_" + this.partArray[i], typeof(Sprite)) as Sprite);
+                Image partIcon = this.parts[i].GetComponent<Image>();
+                partIcon.sprite = (Resources.Load("UI/UIWidget/BonusWindow/icon_" + this.partArray[i], typeof(Sprite)) as Sprite);
             }
             // Percentage roll from 1 to 100 against SetProbability decides whether the last box
             // offers a set item; a last part of 3 never does.
-            int num = UnityEngine.Random.Range(1, 101);
-            Image component2 = this.parts[5].GetComponent<Image>();
-            if (num <= ConfigInterface.Instance.SetProbability && this.partArray[5] != 3)
+            int setRoll = UnityEngine.Random.Range(1, 101);
+            Image lastPartIcon = this.parts[5].GetComponent<Image>();
+            if (setRoll <= ConfigInterface.Instance.SetProbability && this.partArray[5] != (int)CharacterPart.Book)
             {
                 this.isSet = true;
                 this.shenqi.SetActive(true);
-                component2.enabled = false;
+                lastPartIcon.enabled = false;
             }
             else
             {
                 this.isSet = false;
                 this.shenqi.SetActive(false);
-                component2.enabled = true;
-                component2.sprite = (Resources.Load("UI/UIWidget/BonusWindow/icon_" + this.partArray[5], typeof(Sprite)) as Sprite);
+                lastPartIcon.enabled = true;
+                lastPartIcon.sprite = (Resources.Load("UI/UIWidget/BonusWindow/icon_" + this.partArray[5], typeof(Sprite)) as Sprite);
             }
             // Each opening starts again at the first box, and FreshBoxes resets every box before
             // the first one is lit.
@@ -197,7 +197,7 @@ namespace Cloud
 
         private void OpenRechargeWindow()
         {
-            WindowManager.Instance.OpenWindow(WindowID.RechargeWindow, new object[0]);
+            WindowManager.Instance.OpenWindow(WindowID.RechargeWindow);
         }
 
         private void FreshBoxes()
@@ -261,10 +261,9 @@ namespace Cloud
             this.textNum2 = base.transform.Find("RollDice/TextNumber/" + this.range.y);
             this.textNum1.gameObject.SetActive(true);
             this.textNum2.gameObject.SetActive(true);
-            foreach (object obj in base.transform.Find("RollDice/RollNum/Range"))
+            foreach (Transform child in base.transform.Find("RollDice/RollNum/Range"))
             {
-                Transform transform = (Transform)obj;
-                Debug.Log(transform.name);
+                Debug.Log(child.name);
             }
             // Maps the range ends to the shader's 0 to 1 band across the slider; a low end of 5
             // gives 0.0805 * 5 + 0.02 = 0.4225, a high end of 9 gives 0.08 * 9 + 0.02 = 0.74, and
@@ -283,7 +282,7 @@ namespace Cloud
                 GameObject.Find("Camera").GetComponent<CameraController>().enabled = true;
             GameObject.Find("GameApp").GetComponent<Click>().enabled = true;
             WindowManager.Instance.CloseWindow(WindowID.BonusWindow, false);
-            WindowManager.Instance.OpenWindow(WindowID.MainWindow, new object[0]);
+            WindowManager.Instance.OpenWindow(WindowID.MainWindow);
         }
 
         private void OnClickNext()
@@ -307,8 +306,8 @@ namespace Cloud
         private IEnumerator RollDice()
         {
             string newText = string.Empty;
-            this.text2.text = newText;
-            this.text1.text = newText;
+            this.dice2Text.text = newText;
+            this.dice1Text.text = newText;
             // Input is blocked for the whole roll so no button can change state while the
             // coroutine is waiting; it is turned back on only at the end.
             WindowManager.Instance.EventSystem.enabled = false;
@@ -319,18 +318,18 @@ namespace Cloud
             this.dice1Ctrl.Idle();
             // Each die is 1 to 6 because the upper bound is excluded. The total was reset to zero
             // by GetNewRange and is built up one die at a time so the slider climbs in two stages.
-            this.num1 = UnityEngine.Random.Range(1, 7);
-            this.total += this.num1;
-            this.text1.text = this.num1.ToString();
+            this.dice1Num = UnityEngine.Random.Range(1, 7);
+            this.total += this.dice1Num;
+            this.dice1Text.text = this.dice1Num.ToString();
             yield return new WaitForSeconds(0.5f);
             this.dice2Ctrl.Rotate(null);
             SoundManager.Instance.PlayAudio("SE/throw");
             yield return new WaitForSeconds(0.5f);
             SoundManager.Instance.PlayAudio("SE/Earth");
             this.dice2Ctrl.Idle();
-            this.num2 = UnityEngine.Random.Range(1, 7);
-            this.total += this.num2;
-            this.text2.text = this.num2.ToString();
+            this.dice2Num = UnityEngine.Random.Range(1, 7);
+            this.total += this.dice2Num;
+            this.dice2Text.text = this.dice2Num.ToString();
             yield return new WaitForSeconds(1f);
             // Success needs the two-dice total inside the range with both ends included; for
             // example a range of 5 to 9 accepts 5, 7 and 9 but not 10.
@@ -436,7 +435,7 @@ namespace Cloud
                 GameObject.Find("Camera").GetComponent<CameraController>().enabled = true;
             GameObject.Find("GameApp").GetComponent<Click>().enabled = true;
             WindowManager.Instance.CloseWindow(WindowID.BonusWindow, false);
-            WindowManager.Instance.OpenWindow(WindowID.MainWindow, new object[0]);
+            WindowManager.Instance.OpenWindow(WindowID.MainWindow);
         }
         private void OnClickGetInFightScene(GameObject go)
         {

@@ -30,7 +30,7 @@ namespace Cloud
 
         protected override void OnAwake()
         {
-            player = MonoSingleton<EntityManager>.Instance.FindEntity(1) as CharacterPlayer;
+            player = MonoSingleton<EntityManager>.Instance.FindEntity(EntityInterface.playerID) as CharacterPlayer;
             playerHp = transform.Find("Top/PlayerHp").GetComponent<Slider>();
             playerAtkText = transform.Find("Top/attack/Text").GetComponent<Text>();
             diamondNum = GameObject.Find("Top/gemstone/Number").GetComponent<Text>();
@@ -94,7 +94,7 @@ namespace Cloud
                 print(prefab.Count + "   "+value + "   ");
                 print(prefab[value]);
                 GameObject go = Resources.Load("Prefabs/StoreWindow/" + prefab[value]) as GameObject; 
-                go = Instantiate(go) as GameObject;
+                go = Instantiate(go);
                 go.transform.SetParent(goodses[i].transform);
                 go.transform.localPosition = Vector3.zero;
                 go.transform.localScale = new Vector3(0.7f, 0.7f, 0.7f);
@@ -204,9 +204,9 @@ namespace Cloud
             // Slot index comes from the last character of the parent's name, so slots must stay
             // named Goods0..Goods9 for this to parse.
             string goName = btn.gameObject.transform.parent.gameObject.name;
-            string tempS = goName[goName.Length - 1].ToString();
-            int value = Convert.ToInt32(tempS);
-            goodses[value].SetActive(false);
+            string slotDigit = goName[goName.Length - 1].ToString();
+            int slot = Convert.ToInt32(slotDigit);
+            goodses[slot].SetActive(false);
             player.Attribute.Atk += MonoSingleton<ConfigInterface>.Instance.atkValue;
             PlayerPrefs.SetInt("atk", player.Attribute.Atk);
             // The button is disabled before diamonds are taken so the same offer cannot be bought
@@ -245,9 +245,9 @@ namespace Cloud
             }
 
             string goName = btn.gameObject.transform.parent.gameObject.name;
-            string tempS = goName[goName.Length - 1].ToString();
-            int value2 = Convert.ToInt32(tempS);
-            goodses[value2].SetActive(false);
+            string slotDigit = goName[goName.Length - 1].ToString();
+            int slot = Convert.ToInt32(slotDigit);
+            goodses[slot].SetActive(false);
             player.AddEquipment(equipment.Equipment.index.ToString(), equipment.Equipment.level.ToString());
             GameObject.Destroy(equipment.Item);
             equipment = null;
@@ -281,9 +281,9 @@ namespace Cloud
                 }
             }
             string goName = btn.gameObject.transform.parent.gameObject.name;
-            string tempS = goName[goName.Length - 1].ToString();
-            int value2 = Convert.ToInt32(tempS);
-            goodses[value2].SetActive(false);
+            string slotDigit = goName[goName.Length - 1].ToString();
+            int slot = Convert.ToInt32(slotDigit);
+            goodses[slot].SetActive(false);
             player.AddEquipment(equipment.Equipment.index.ToString(), equipment.Equipment.level.ToString());
             GameObject.Destroy(equipment.Item);
             equipment = null;
@@ -299,9 +299,9 @@ namespace Cloud
                 return;
             }
             string goName = btn.gameObject.transform.parent.gameObject.name;
-            string tempS = goName[goName.Length - 1].ToString();
-            int value = Convert.ToInt32(tempS);
-            goodses[value].SetActive(false);
+            string slotDigit = goName[goName.Length - 1].ToString();
+            int slot = Convert.ToInt32(slotDigit);
+            goodses[slot].SetActive(false);
             player.Attribute.Hp += MonoSingleton<ConfigInterface>.Instance.hpValue;
             PlayerPrefs.SetInt("hp", player.Attribute.Hp);
             btn.interactable = false;
@@ -322,8 +322,8 @@ namespace Cloud
             // Unlike the other purchases, healing leaves its offer visible and the button active,
             // so it can be bought again while health is below the maximum.
             string goName = btn.gameObject.transform.parent.gameObject.name;
-            string tempS = goName[goName.Length - 1].ToString();
-            int value = Convert.ToInt32(tempS);            
+            string slotDigit = goName[goName.Length - 1].ToString();
+            int slot = Convert.ToInt32(slotDigit);            
             if (player.CurrHP < player.Attribute.Hp)
             {
                 // Heals by a share of maximum health: with 150 max HP and recoverValue 0.5 this
@@ -373,7 +373,7 @@ namespace Cloud
 
         public void UpdatePlane()
         {
-            CharacterPlayer player = MonoSingleton<EntityManager>.Instance.FindEntity(1) as CharacterPlayer;
+            CharacterPlayer player = MonoSingleton<EntityManager>.Instance.FindEntity(EntityInterface.playerID) as CharacterPlayer;
             if (player != null)
             {
                 // Divides by maximum health; if that is 0 the ratio is not a finite number.
