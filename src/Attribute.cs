@@ -25,8 +25,8 @@ public class Attribute : MonoBehaviour
 
     void Start()
     {
-        // The player is looked up by entity id 1, and the monster by EntityManager.monsterID.
-        player = MonoSingleton<EntityManager>.Instance.FindEntity(1) as CharacterPlayer;
+        // The player is looked up by EntityInterface.playerID, and the monster by EntityManager.monsterID.
+        player = MonoSingleton<EntityManager>.Instance.FindEntity(EntityInterface.playerID) as CharacterPlayer;
         monster = MonoSingleton<EntityManager>.Instance.FindEntity(EntityManager.monsterID) as Monster;
     }
 
