@@ -65,7 +65,7 @@ public class RechargeWindow : Window
 
     public void UpdateDiamond()
     {
-        CharacterPlayer player = MonoSingleton<EntityManager>.Instance.FindEntity(1) as CharacterPlayer;
+        CharacterPlayer player = MonoSingleton<EntityManager>.Instance.FindEntity(EntityInterface.playerID) as CharacterPlayer;
         if (player != null)
         {
             Number.text = player.Diamond.ToString();
