@@ -36,11 +36,9 @@ public class MazeConfig
 
 	private static string ReadFile(FileStream fs)
 	{
-		string text;
 		byte[] data = new byte[fs.Length];
 		fs.Read(data, 0, data.Length);
-		text = System.Text.Encoding.UTF8.GetString(data).TrimStart('\uFEFF');
-		return (text);
+		return System.Text.Encoding.UTF8.GetString(data).TrimStart('\uFEFF');
 	}
 
 	public static  void LoadXml()
